@@ -1,0 +1,11 @@
+/*
+ * Holds one mutable LogLevel setting shared by the whole program, starting at Info.
+ */
+namespace HyperCasual.Storages
+{
+    public static class StorageLogLevel
+    {
+        public static LogLevel LogLevel = LogLevel.Info;
+
+    }
+}

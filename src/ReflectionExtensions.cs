@@ -1,0 +1,1 @@
+using System.Linq;using System.Reflection;namespace HyperCasual{public static class ReflectionExtensions{public static bool HasCustomAttribute<T>(this MemberInfo mi,bool inherit)where T:System.Attribute{return mi.GetCustomAttributes(typeof(T),inherit)  .Any();  }}}

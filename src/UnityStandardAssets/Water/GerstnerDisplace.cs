@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace UnityStandardAssets.Water
+{
+    [ExecuteInEditMode]
+    [RequireComponent(typeof (WaterBase))]
+	public class GerstnerDisplace : Displace {}
+}
