@@ -78,7 +78,7 @@ public class Model : MonoBehaviour
     {
         foreach (var trail in trails)
         {
-            trail.CastOffTrail(fallSpeed: 6);
+            trail.CastOffTrail(deletetime: 6);
         }
 
         // Cast-off trails are dropped from the list and replaced by freshly rented ones at the

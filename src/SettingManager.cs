@@ -1,8 +1,8 @@
 /*
  * Loads the vibration and render-quality settings from the "SnowballSetting" key-value store when
  * the object awakens and exposes them as reactive properties. Vibration changes go to the
- * vibration manager and are saved at once. The other feature flags and the interstitial time are
- * read-only properties that keep their field values.
+ * vibration manager and quality changes to QualitySettings, and both are saved at once. The other
+ * feature flags and the interstitial time are read-only properties that keep their field values.
  */
 using UnityEngine;
 using UniRx;
@@ -48,8 +48,11 @@ public class SettingManager : SingletonMonoBehaviour<SettingManager>
             store.Save();
         });
 
-        RPRenderQuality.Subscribe(_ =>
+        RPRenderQuality.Subscribe(quality =>
         {
+            store.Set(Keys.renderQuality, quality);
+            store.Save();
+            QualitySettings.SetQualityLevel(quality);
         });
     }
 

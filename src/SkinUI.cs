@@ -1,5 +1,6 @@
 using HyperCasual.User;
 using HyperCasual.User.AchievementSystem;
+using Achievement = HyperCasual.User.AchievementSystem.Achievement;
 using DG.Tweening;
 using UnityEngine;
 using System;

@@ -8,6 +8,8 @@ using HyperCasual;
 using HyperCasual.User;
 using HyperCasual.User.AchievementSystem;
 using HyperCasual.StageSystem;
+using Achievement = HyperCasual.User.AchievementSystem.Achievement;
+using AchievementManager = HyperCasual.User.AchievementSystem.AchievementManager;
 
 public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
 
@@ -26,13 +28,13 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
 
         var achievementManager = AchievementManager.Get("__Default");
         var score = ScoreManager.Instance;
-        var skins = SettingsObject<SkinManager>.Instance.GetSkinGroup("Character");
+        var skins = SettingsObject<HyperCasual.User.SkinManager>.Instance.GetSkinGroup("Character");
 
         //スキンByアチーブの連携
         Action<string, Achievement> SetAC = (name, ac) =>
         {
             var skin = skins.Skins.Find(a => a.Name == name);
-            SettingsObject<SkinManager>.Instance.TryConnectAchievementAndSkin(skin, ac);
+            SettingsObject<HyperCasual.User.SkinManager>.Instance.TryConnectAchievementAndSkin(skin, ac);
 
         };
 

@@ -5,7 +5,7 @@ namespace HyperCasual.Storages
 {
     public static class StorageLogLevel
     {
-        public static LogLevel LogLevel = LogLevel.Info;
+        public static StorageLogLevelType LogLevel = StorageLogLevelType.Info;
 
     }
 }

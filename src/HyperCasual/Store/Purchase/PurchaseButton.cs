@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using UnityEngine.Purchasing;
 using HyperCasual.Attributes;
 
 namespace HyperCasual.Store.Purchase

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using HyperCasual.Saveload;
+using UnityEngine.Purchasing;
 using HyperCasual.Store.Purchase.Adapters;
 
 namespace HyperCasual.Store.Purchase

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using HyperCasual.Saveload;
 
 namespace HyperCasual.Store.Rate
 {

@@ -298,6 +298,11 @@ namespace HyperCasual.Store.Purchase.Adapters
                 onFailure(PurchaseManager.Error.NotSupported);
                 return;
             }
+
+            InitializePurchasing(() => storeExtensionProvider.GetExtension<IAppleExtensions>().RestoreTransactions(result =>
+            {
+                if (result) onSuccess(); else onFailure(PurchaseManager.Error.StoreError);
+            }), onFailure);
         }
 
         #endregion
