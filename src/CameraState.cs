@@ -42,8 +42,6 @@ public class CameraState : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Every saved PlayerPrefs key is deleted each time this component starts.
-        PlayerPrefs.DeleteAll();
         cameraRig.enabled = false;
         StateManager.Title.OnStart.Subscribe(_ =>
         {

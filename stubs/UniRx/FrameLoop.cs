@@ -21,9 +21,16 @@ namespace UniRx
 
         void Update()
         {
-            // By index, as a step may add steps; those wait for the next frame.
+            // By index, as a step may add steps; those wait for the next frame. A step that throws
+            // is logged and dropped, as a timer whose subscriber threw is finished.
             for (int i = 0; i < steps.Count; i++)
-                if (steps[i].frame < Time.frameCount && steps[i].step()) steps.RemoveAt(i--);
+            {
+                if (steps[i].frame >= Time.frameCount) continue;
+                bool done = true;
+                try { done = steps[i].step(); }
+                catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message); }
+                if (done) steps.RemoveAt(i--);
+            }
         }
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.EventSystems
     /// <summary>The scene's event system; the last one enabled is current.</summary>
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
         public int pixelDragThreshold { get; set; } = 10;
         void OnEnable() => current = this;
         void OnDisable() { if (current == this) current = null; }

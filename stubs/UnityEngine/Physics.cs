@@ -113,7 +113,6 @@ namespace UnityEngine
         {
             hitInfo = default;
             var d = direction.normalized;
-            float best = float.PositiveInfinity;
             foreach (var c in Colliders())
             {
                 if (c.isTrigger || (layerMask & 1 << c.gameObject.layer) == 0) continue;
@@ -128,8 +127,7 @@ namespace UnityEngine
                     near = Math.Max(near, Math.Min(t1, t2));
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
-                if (miss || near > far || near < 0 || near > maxDistance || near >= best) continue;
-                best = near;
+                if (miss || near > far || near < 0 || near > maxDistance || hitInfo.collider != null && near >= hitInfo.distance) continue;
                 hitInfo = new RaycastHit { collider = c, point = origin + d * near, distance = near };
             }
             return hitInfo.collider != null;

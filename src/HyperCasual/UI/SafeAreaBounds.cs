@@ -31,7 +31,6 @@ namespace HyperCasual.UI
 
         void Start()
         {
-			PlayerPrefs.DeleteAll();
             ApplySafeArea();
 
             if (ApplicationStatusDetector.IsOrientationRotatable())
