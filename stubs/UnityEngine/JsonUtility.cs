@@ -50,6 +50,12 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type type)
             {
                 var c = base.CreateObjectContract(type);
+                // Like Unity, builds a class that has no parameterless constructor without calling one.
+                if (!type.IsValueType && type.GetConstructor(Type.EmptyTypes) == null)
+                {
+                    c.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                    c.OverrideCreator = null;
+                }
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(type))
                 {
                     c.OnSerializingCallbacks.Add((o, _) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());

@@ -189,7 +189,7 @@ namespace HyperCasual.StageSystem {
                     scoreSet.playCount++;
                 }
                 scoreSet.isStartStageCalled = false;
-                if (isBetterScore(scoreSet.bestScore, score)) {
+                if (scoreSet.clearCount == 1 || isBetterScore(scoreSet.bestScore, score)) {
                     scoreSet.bestScore = score;
                     isNewRecord = true;
                 }

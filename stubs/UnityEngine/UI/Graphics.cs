@@ -72,5 +72,19 @@ namespace UnityEngine.UI
         public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
         public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = value; }
+
+        // Places the active children in cells, row by row from the top left, as Unity's canvas
+        // update does before drawing.
+        void LateUpdate()
+        {
+            var items = new System.Collections.Generic.List<Transform>();
+            for (int i = 0; i < transform.childCount; i++)
+                if (transform.GetChild(i).gameObject.activeSelf) items.Add(transform.GetChild(i));
+            int columns = m_Constraint == Constraint.FixedColumnCount ? m_ConstraintCount
+                : m_Constraint == Constraint.FixedRowCount ? (items.Count + m_ConstraintCount - 1) / m_ConstraintCount : items.Count;
+            for (int i = 0; i < items.Count; i++)
+                items[i].localPosition = new Vector3(padding.left + (i % columns) * (m_CellSize.x + m_Spacing.x) + m_CellSize.x / 2,
+                    -(padding.top + i / columns * (m_CellSize.y + m_Spacing.y) + m_CellSize.y / 2), 0);
+        }
     }
 }

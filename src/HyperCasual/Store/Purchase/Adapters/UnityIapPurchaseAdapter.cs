@@ -22,6 +22,11 @@ namespace HyperCasual.Store.Purchase.Adapters
 
         ProductInfo ToProductInfo(Product product)
         {
+            if (product is null)
+            {
+                return null;
+            }
+
             return new ProductInfo(
                 product.definition.id,
                 product.definition.type,
