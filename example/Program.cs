@@ -85,10 +85,13 @@ static class Program
         }
     }
 
-    /// <summary>The state, every active text (and input field) as NAME: text, every active image that shows a sprite as NAME: [sprite], then each player.</summary>
+    /// <summary>The state, the camera pose and sun colour, every active text (and input field) as NAME: text, every active image that shows a sprite as NAME: [sprite], then each player.</summary>
     static void Show()
     {
         Console.WriteLine("state: " + state);
+        var cam = UnityEngine.Object.FindObjectOfType<Camera>();
+        var sun = UnityEngine.Object.FindObjectOfType<Light>().color;
+        Console.WriteLine($"camera {cam.transform.position} fov {cam.fieldOfView:0} light ({sun.r:0.00}, {sun.g:0.00}, {sun.b:0.00})");
         foreach (var go in EngineHost.SceneObjects.Where(o => o.activeInHierarchy))
         {
             var text = go.GetComponent<Text>();

@@ -197,6 +197,11 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 			prevRank = Rank;
 			currentExp = CalcExp(KillPerOneGame, playerOrder);
             AddExp(currentExp);
+			// Counted once a match, not again for the extra experience of an ad or the roulette.
+			if (playerOrder == 1)
+			{
+				RPTopCount.Value++;
+			}
 			SaveScore();
 		});
 		StateManager.Back.OnStart.Subscribe(delegate
@@ -297,10 +302,6 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 			i++;
 		}
 		RPRank.Value = i;
-		if (playerOrder == 1)
-		{
-			RPTopCount.Value++;
-		}
 	}
 
 	private void SaveScore()
