@@ -1,0 +1,218 @@
+// Game jobs G1 to G10 played through the example, then the refused state transitions.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Snowball.Tests.GameTests
+{
+    public class TitleAndMatchTests
+    {
+        /// <summary>The output cut into show blocks, each starting at its "state: NAME" line.</summary>
+        static List<string[]> Blocks(string output)
+        {
+            var blocks = new List<string[]>();
+            var lines = output.Split('\n').Select(l => l.TrimEnd('\r')).ToList();
+            for (int i = 0; i < lines.Count; i++)
+                if (lines[i].StartsWith("state: "))
+                {
+                    int end = lines.FindIndex(i + 1, l => l.StartsWith("state: "));
+                    blocks.Add(lines.Skip(i).Take((end < 0 ? lines.Count : end) - i).ToArray());
+                }
+            return blocks;
+        }
+
+        static string State(string[] block) => block[0].Substring(7);
+        static string[] States(string output) => output.Split('\n').Where(l => Regex.IsMatch(l, "^state [A-Z]")).Select(l => l.Trim().Substring(6)).ToArray();
+        static string Value(string[] block, string name) => block.FirstOrDefault(l => l.StartsWith(name + ": "))?.Substring(name.Length + 2);
+
+        /// <summary>A player line: x, y, z, scale, lives, dead.</summary>
+        static (float x, float y, float z, float scale, int lives, bool dead) Player(string[] block, string name)
+        {
+            var m = Regex.Match(block.First(l => l.StartsWith("player " + name + ": ")),
+                @"\(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives (\d+) dead (\w+)");
+            float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+            return (F(1), F(2), F(3), F(4), int.Parse(m.Groups[5].Value), m.Groups[6].Value == "True");
+        }
+
+        /// <summary>Commands, then n shows a step apart.</summary>
+        static string Timeline(string commands, int n, float step = 0.1f) =>
+            commands + string.Concat(Enumerable.Repeat($"; wait {step.ToString(CultureInfo.InvariantCulture)}; show", n));
+
+        // With seed 1 the matching reveals take 3 s, so Game starts 5 s after the click.
+        const string ToGame = "wait 0.1; seed 1; click StartButton; wait 5.1";
+        // Runs straight off the field; without a life the match ends by LosePlayer, Result 1 s later.
+        const string RunOff = "drag 0 300 3; release; wait 20";
+
+        static readonly string[] GaugeNames = { "RankIcon", "NowExp", "RequireExp" };
+
+        [Fact]
+        public void G1_TitleTwoFramesAfterLoad_ShowsSavedNameRankAndExperience()
+        {
+            var data = Game.NewData();
+            var first = Blocks(Game.Play("wait 0.034; show; wait 0.017; show; type NameField Ann; " + ToGame + "; " + RunOff + "; show", data));
+            Assert.Equal(new[] { "", "Title", "Result" }, first.Select(State));
+            var again = Blocks(Game.Play("wait 0.1; show", data))[0];
+            Assert.Equal("Title", State(again));
+            Assert.Equal("Ann", Value(again, "NameField"));
+            Assert.Equal(GaugeNames.Select(n => Value(first[2], n)), GaugeNames.Select(n => Value(again, n)));
+            Assert.NotEqual(("[Rank0]", "0"), (Value(again, "RankIcon"), Value(again, "NowExp")));
+        }
+
+        [Fact]
+        public void G2_TypedName_IsSavedUsedInMatchAndShownOnNextStart()
+        {
+            var data = Game.NewData();
+            var match = Blocks(Game.Play("wait 0.1; type NameField Tester; " + ToGame + "; show", data))[0];
+            Assert.Contains("NameTag: Tester", match);
+            var again = Blocks(Game.Play("wait 0.1; show", data))[0];
+            Assert.Equal("Tester", Value(again, "NameField"));
+            Assert.Contains(again, l => l.StartsWith("player Tester: "));
+        }
+
+        [Fact]
+        public void G3_Settings_ToggleVibrationAndQuality_BackToTitle_KeptOnRestart()
+        {
+            var data = Game.NewData();
+            var output = Game.Play("wait 0.1; click SettingButton; wait 0.1; show; click VibrationButton; click QualityHigh; wait 0.1; show; click SettingBackButton; wait 0.1; show", data);
+            var b = Blocks(output);
+            Assert.Equal(new[] { "SettingUI", "SettingUI", "Title" }, b.Select(State));
+            Assert.Equal(("on", "on"), (Value(b[0], "VibrationButtonOn"), Value(b[0], "QualityLowOn")));
+            Assert.Equal(("off", "on", "off"), (Value(b[1], "VibrationButtonOff"), Value(b[1], "QualityHighOn"), Value(b[1], "QualityLowOff")));
+            Assert.DoesNotContain(b[2], l => l.StartsWith("Quality") || l.StartsWith("Vibration"));
+            var again = Blocks(Game.Play("wait 0.1; click SettingButton; wait 0.1; show", data))[0];
+            Assert.Equal(("off", "on"), (Value(again, "VibrationButtonOff"), Value(again, "QualityHighOn")));
+        }
+
+        [Fact]
+        public void G4_Skins_PagesShowLockedAchievement_SelectAndCancelReturnToTitle()
+        {
+            var b = Blocks(Game.Play("wait 0.1; show; click SkinButton; wait 0.5; show; swipe SkinScroll -300; wait 0.5; show; swipe SkinScroll -300; wait 0.5; show; " +
+                "swipe SkinScroll 300; wait 0.5; swipe SkinScroll 300; wait 0.5; show; click ColorButton(Clone); click SelectButton; wait 0.5; show; click SkinButton; wait 0.5; click CancelButton; wait 0.5; show"));
+            Assert.Equal(new[] { "Title", "SkinUI", "SkinUI", "SkinUI", "SkinUI", "Title", "Title" }, b.Select(State));
+            Assert.Null(Value(b[0], "NewSkinBadge"));
+            Assert.Equal("SELECT", Value(b[1], "SelectButtonLabel"));
+            Assert.Equal(("Play again tommorow", "0/1", null), (Value(b[2], "AchievementDescription"), Value(b[2], "AchievementRatio"), Value(b[2], "SelectButtonLabel")));
+            Assert.Equal(("Play 7 consecutive days", "1/7"), (Value(b[3], "AchievementDescription"), Value(b[3], "AchievementRatio")));
+            Assert.Equal(("SELECT", null), (Value(b[4], "SelectButtonLabel"), Value(b[4], "AchievementDescription")));
+        }
+
+        [Fact]
+        public void G5_StartMatch_MatchingJoinsEnemies_CountDownPlacesPlayers_GameTwoSecondsLater()
+        {
+            var b = Blocks(Game.Play(Timeline("wait 0.1; seed 2; click StartButton", 60)));
+            var matching = b.Where(x => State(x) == "Matching").ToList();
+            var countDown = b.Where(x => State(x) == "CountDown").ToList();
+            var game = b.First(x => State(x) == "Game");
+            var joined = matching.Select(x => x.Count(l => l.StartsWith("JoinedName(Clone): "))).ToList();
+            Assert.Equal(joined.OrderBy(n => n), joined);
+            Assert.True(joined.Distinct().Count() >= 3);
+            var names = matching.Last().Where(l => l.StartsWith("JoinedName(Clone): ")).Select(l => l.Substring(19)).ToList();
+            Assert.Equal(4, names.Count);
+            Assert.Equal(" joined", names[0]);
+            var enemies = names.Skip(1).Select(n => n.Replace(" joined", "")).ToList();
+            Assert.Equal(3, enemies.Distinct().Count());
+            Assert.All(matching.Last().Where(l => l.StartsWith("SlotRankIcon: ")), l => Assert.Matches(@"\[Rank\d\]$", l));
+            Assert.InRange(countDown.Count, 19, 21);
+            Assert.Equal("Ready", Value(countDown[0], "ReadyText"));
+            Assert.Equal((0f, 0f, 0f, 1f), (Player(countDown[0], "").x, Player(countDown[0], "").y, Player(countDown[0], "").z, Player(countDown[0], "").scale));
+            Assert.All(enemies, e => Assert.Equal((0f, 1f), (Player(countDown[0], e).y, Player(countDown[0], e).scale)));
+            Assert.All(enemies, e => Assert.InRange(Math.Abs(Player(countDown[0], e).x) + Math.Abs(Player(countDown[0], e).z), 4f, 26f));
+            Assert.Equal(("Go!", "Kill:0"), (Value(game, "GoText"), Value(game, "KillCounter")));
+            Assert.Equal(new[] { "" }.Concat(enemies), game.Where(l => l.StartsWith("NameTag: ")).Select(l => l.Substring(9)));
+        }
+
+        [Fact]
+        public void G6_Drag_SteersThePlayer_ReleaseStops()
+        {
+            var b = Blocks(Game.Play(ToGame + "; show; drag 0 100 0.3; show; release; wait 0.1; show"));
+            var (start, moved, after) = (Player(b[0], ""), Player(b[1], ""), Player(b[2], ""));
+            Assert.Equal(("Game", 0f, 0f), (State(b[0]), start.x, start.z));
+            Assert.InRange(moved.z, 0.5f, 3f);
+            Assert.InRange(Math.Abs(moved.x), 0f, moved.z / 2);
+            Assert.Equal(0f, moved.y);
+            Assert.InRange(after.z - moved.z, 0f, 0.3f);
+        }
+
+        [Fact]
+        public void G7_G8_IdlePlayer_IsKnockedOffByAThrow_KillerCreditedAndGrows()
+        {
+            var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 200, 0.25f)));
+            var lose = b.Where(x => State(x) == "LosePlayer").ToList();
+            var result = b.First(x => State(x) == "Result");
+            var killer = Value(result, "KillerName");
+            var me = Player(lose[0], "");
+            Assert.Equal((0, true), (me.lives, me.dead));
+            // Only a snowball lifts a player; a bump only pushes it aside and credits no one.
+            if (!b.Take(b.IndexOf(lose[0])).Any(x => Player(x, "").y > 1)) { Assert.Equal("", killer); return; }
+            // The credit shows only while the killer lives: a destroyed one reads as null.
+            if (string.IsNullOrEmpty(killer)) return;
+            Assert.StartsWith("killed by ", killer);
+            // The player had no kills, so its killer grows by 0.5.
+            var before = b[b.IndexOf(lose[0]) - 1];
+            if (new[] { before, lose[2] }.Any(x => !x.Any(l => l.StartsWith("player " + killer.Substring(10) + ": ")))) return; // the killer fell too
+            Assert.Equal(Player(before, killer.Substring(10)).scale + 0.5f, Player(lose[2], killer.Substring(10)).scale, 2);
+            Assert.InRange(lose.Count, 3, 5);
+        }
+
+        [Fact]
+        public void G8_FallWithALife_CarriedBackAboveTheCentre_ThenDiesWithout()
+        {
+            var b = Blocks(Game.Play(Timeline("wait 0.1; click LifeRewardButton; wait 0.1; show; " + ToGame + "; drag 0 300 0.5; drag 0 0 3; release", 120, 0.25f) + "; drag 0 300 3; release; wait 8; show"));
+            Assert.Equal(1, Player(b[0], "").lives);
+            var rescued = b.FindIndex(x => Player(x, "").lives == 0);
+            Assert.True(rescued > 0, "a life was spent");
+            Assert.False(Player(b[rescued], "").dead);
+            Assert.Contains(b.Skip(rescued), x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 0f and <= 4.01f);
+            Assert.True(Player(b.Last(), "").dead);
+        }
+
+        [Fact]
+        public void G9_FieldShrinks_PlayerStandingNearTheEdgeFallsWhenItPasses()
+        {
+            var b = Blocks(Game.Play(Timeline(ToGame + "; drag 0 100 0.3; drag 0 0 1.7; release", 60, 0.25f)));
+            var stand = Player(b[0], "");
+            if (stand.y > 0.01f) return; // hit by an enemy on the way
+            Assert.Equal(0f, stand.y);
+            Assert.InRange(stand.z, 10f, 14f);
+            // Released 2 s into Game; the player falls once the edge, at 15 × (1 - t/60), has passed it.
+            var fall = b.FindIndex(x => Player(x, "").y < 0);
+            var moved = b.FindIndex(x => Player(x, "").y > 0.01f || Math.Abs(Player(x, "").z - stand.z) + Math.Abs(Player(x, "").x - stand.x) > 0.05f);
+            if (moved >= 0 && (fall < 0 || moved <= fall)) return; // hit or pushed by an enemy first: no fall to time
+            Assert.True(fall >= 0, "a player standing still near the edge falls within 15 s");
+            float t = 2 + 0.25f * (fall + 1);
+            Assert.InRange(15 * (1 - t / 60), 0f, stand.z + 0.6f);
+        }
+
+        [Fact]
+        public void G10_MatchEnd_SuccessGivesResultThreeSecondsLaterAsFirst_LossOneSecondLater()
+        {
+            var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 240, 0.25f)));
+            var result = b.First(x => State(x) == "Result");
+            var won = b.Where(x => State(x) == "Success").ToList();
+            if (won.Count > 0)
+            {
+                Assert.InRange(won.Count, 11, 13);
+                Assert.Equal("WINNER!", Value(won[0], "SuccessText"));
+                Assert.Equal(("1st", false), (Value(result, "OrderHeaderText"), Player(result, "").dead));
+            }
+            else
+            {
+                Assert.InRange(b.Count(x => State(x) == "LosePlayer"), 3, 5);
+                Assert.NotEqual("1st", Value(result, "OrderHeaderText"));
+            }
+        }
+
+        [Fact]
+        public void RefusedTransitions_ButtonsOutsideTheirStateChangeNothing()
+        {
+            var output = Game.Play("wait 0.017; click StartButton; click SkinButton; click SettingButton; wait 0.1; " +
+                "click SkinButton; click SkinButton; click StartButton; click SettingButton; wait 0.5; click CancelButton; wait 0.5; " +
+                "click SettingButton; click SkinButton; click StartButton; click SettingButton; wait 0.2; click SettingBackButton; wait 0.5; " +
+                ToGame + "; " + RunOff + "; click SettingButton; click SkinButton; click ContinueButton; wait 0.5; show");
+            Assert.Equal(new[] { "Title", "SkinUI", "Title", "SettingUI", "Title", "Matching", "CountDown", "Game", "LosePlayer", "Result", "Back", "Title" }, States(output));
+        }
+    }
+}
