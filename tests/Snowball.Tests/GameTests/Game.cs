@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 
 namespace Snowball.Tests.GameTests
 {
@@ -16,8 +17,7 @@ namespace Snowball.Tests.GameTests
             return dir;
         }
 
-        /// <summary>Runs the commands (one per line) in a new process and returns what it printed.</summary>
-        public static string Play(string commands, string data = null)
+        static Process Start(string data)
         {
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Example.dll"))
             {
@@ -26,12 +26,41 @@ namespace Snowball.Tests.GameTests
                 UseShellExecute = false,
             };
             start.Environment["XDG_CONFIG_HOME"] = data ?? NewData();
-            using var process = Process.Start(start);
+            return Process.Start(start);
+        }
+
+        /// <summary>Runs the commands (one per line) in a new process and returns what it printed.</summary>
+        public static string Play(string commands, string data = null)
+        {
+            using var process = Start(data);
             var output = process.StandardOutput.ReadToEndAsync();
             process.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
             process.StandardInput.Close();
             if (!process.WaitForExit(60000)) process.Kill();
             return output.Result;
+        }
+
+        /// <summary>A running game that takes commands a batch at a time, to play by what it printed.</summary>
+        public sealed class Session : IDisposable
+        {
+            readonly Process process = Start(null);
+
+            /// <summary>Runs the commands, then reads what they printed up to an end marker (a click on a missing object).</summary>
+            public string Send(string commands)
+            {
+                process.StandardInput.Write(commands.Replace("; ", "\n") + "\nclick __end__\n");
+                process.StandardInput.Flush();
+                var output = new StringBuilder();
+                for (string line; (line = process.StandardOutput.ReadLine()) != null && line != "no active object __end__";) output.AppendLine(line);
+                return output.ToString();
+            }
+
+            public void Dispose()
+            {
+                process.StandardInput.Close();
+                if (!process.WaitForExit(10000)) process.Kill();
+                process.Dispose();
+            }
         }
     }
 }

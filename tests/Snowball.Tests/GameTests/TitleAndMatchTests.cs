@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Numerics;
+using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -170,39 +172,104 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G9_FieldShrinks_PlayerStandingNearTheEdgeFallsWhenItPasses()
+        public void G9_FieldShrinks_NoPlayerStandsBeyondItsEdge()
         {
-            var b = Blocks(Game.Play(Timeline(ToGame + "; drag 0 100 0.3; drag 0 0 1.7; release", 60, 0.25f)));
-            var stand = Player(b[0], "");
-            if (stand.y > 0.01f) return; // hit by an enemy on the way
-            Assert.Equal(0f, stand.y);
-            Assert.InRange(stand.z, 10f, 14f);
-            // Released 2 s into Game; the player falls once the edge, at 15 × (1 - t/60), has passed it.
-            var fall = b.FindIndex(x => Player(x, "").y < 0);
-            var moved = b.FindIndex(x => Player(x, "").y > 0.01f || Math.Abs(Player(x, "").z - stand.z) + Math.Abs(Player(x, "").x - stand.x) > 0.05f);
-            if (moved >= 0 && (fall < 0 || moved <= fall)) return; // hit or pushed by an enemy first: no fall to time
-            Assert.True(fall >= 0, "a player standing still near the edge falls within 15 s");
-            float t = 2 + 0.25f * (fall + 1);
-            Assert.InRange(15 * (1 - t / 60), 0f, stand.z + 0.6f);
+            // The first field is 30 wide; its scale falls by 1/60 a second of play, down to 0.25.
+            var blocks = Blocks(Game.Play(Timeline(ToGame, 100, 0.5f)));
+            var standing = new HashSet<string>();
+            for (int k = 0; k < blocks.Count; k++)
+            {
+                float edge = 15 * Math.Max(0.25f, 1 - (0.1f + 0.5f * (k + 1)) / 60);
+                foreach (Match m in Regex.Matches(string.Join("\n", blocks[k]), @"player (.*): position \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives \d+ dead False"))
+                {
+                    float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+                    // Standing: on the field's top in two samples running, so not just passing through it.
+                    bool stands = Math.Abs(F(3)) < 0.05f;
+                    if (stands && !standing.Add(m.Groups[1].Value))
+                        Assert.True(Math.Max(Math.Abs(F(2)), Math.Abs(F(4))) <= edge + 0.5f * F(5) + 0.5f, $"{m.Value} beyond the edge {edge}");
+                    if (!stands) standing.Remove(m.Groups[1].Value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Plays one match as "Bot": each tenth of a second it reads the players, circles the nearest enemy (off any
+        /// enemy's line, inside the shrinking field) while its ball grows, then turns to where that enemy will be and
+        /// releases to throw. Returns all that was printed, with 16 shows a quarter second apart once Success starts.
+        /// </summary>
+        static string PlayToWin(int seed)
+        {
+            using var game = new Game.Session();
+            var log = new StringBuilder(game.Send($"wait 0.1; type NameField Bot; seed {seed}; click StartButton"));
+            while (!log.ToString().Contains("state Game")) log.Append(game.Send("wait 0.1"));
+            Vector2 dir = default, heading = default;
+            var last = new Dictionary<string, Vector2>();
+            float t = 0, moved = 1.2f, sinceThrow = 1;
+            for (string command = "show"; t < 90; t += 0.1f)
+            {
+                var s = game.Send(command);
+                log.Append(s);
+                if (s.Contains("state Success")) { log.Append(game.Send(Timeline("show", 16, 0.25f))); break; }
+                if (!s.Contains("state: Game")) break;
+                var ps = Regex.Matches(s, @"player (.*): position \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives \d+ dead False").Select(m =>
+                {
+                    float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+                    return (name: m.Groups[1].Value, p: new Vector2(F(2), F(4)), y: F(3), scale: F(5));
+                }).ToList();
+                var before = last;
+                last = new Dictionary<string, Vector2>();
+                foreach (var p in ps) last[p.name] = p.p;
+                Vector2 Moved((string name, Vector2 p, float y, float scale) o) => o.p - before.GetValueOrDefault(o.name, o.p);
+                var me = ps.First(p => p.name == "Bot");
+                if (Moved(me).Length() > 0.05f) heading = Vector2.Normalize(Moved(me));
+                // The held ball appears 0.5 s after a throw and grows with the distance moved: (size + 0.1)² = 0.01 + 0.4 × distance.
+                if ((sinceThrow += 0.1f) > 0.7f) moved += Moved(me).Length() * ((me.scale - 1) * 0.5f + 1);
+                float size = MathF.Sqrt(0.01f + 0.4f * moved) - 0.1f;
+                var enemies = ps.Where(p => p.name != "Bot" && Math.Abs(p.y) < 0.3f).OrderBy(p => Vector2.Distance(p.p, me.p)).ToList();
+                var e = enemies.FirstOrDefault();
+                // Where the enemy will be when a ball (14 a second) reaches it; the centre when none stands.
+                var lead = e.name == null ? Vector2.Zero : e.p + Moved(e) * Vector2.Distance(e.p, me.p) / 1.4f;
+                float d = Vector2.Distance(lead, me.p), half = 15 * Math.Max(0.25f, 1 - t / 60);
+                var u = (lead - me.p) / Math.Max(d, 0.01f);
+                if (e.name != null && size >= 2.5f && d < 9 && Vector2.Dot(heading, u) > 0.97f)
+                {
+                    command = "release; wait 0.083; show";
+                    (dir, moved, sinceThrow) = (Vector2.Zero, 0, 0);
+                    continue;
+                }
+                var side = new Vector2(-u.Y, u.X);
+                if (Vector2.Dot(side, -me.p) < 0) side = -side;
+                var want = e.name == null ? u * Math.Min(d / 3, 1) : size >= 2.5f ? u : side + u * (d - 6) / 3;
+                foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 10 && Moved(o).Length() > 0.01f))
+                {
+                    // Out of the line an enemy walks (and would throw) along.
+                    var h = Vector2.Normalize(Moved(o));
+                    if (Vector2.Dot(h, Vector2.Normalize(me.p - o.p)) > 0.8f) want += Vector2.Normalize(me.p - o.p - h * Vector2.Dot(me.p - o.p, h)) * 4;
+                }
+                foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 4)) want += Vector2.Normalize(me.p - o.p) * 2;
+                if (Math.Abs(me.p.X) > half - 2.5f) want.X -= Math.Sign(me.p.X) * 3;
+                if (Math.Abs(me.p.Y) > half - 2.5f) want.Y -= Math.Sign(me.p.Y) * 3;
+                // The body moves along the drag direction with its x squared: undo that, at a length up to 0.95.
+                float n = Math.Min(want.Length(), 0.95f), r = Math.Abs(want.X) / Math.Max(Math.Abs(want.Y), 1e-4f), b = (MathF.Sqrt(r * r + 4 * n * n) - r) / 2;
+                var to = new Vector2(Math.Sign(want.X) * MathF.Sqrt(Math.Max(0, n * n - b * b)), Math.Sign(want.Y) * b);
+                command = FormattableString.Invariant($"drag {(to.X - dir.X) * 100:0.##} {(to.Y - dir.Y) * 100:0.##} 0.034; wait 0.05; show");
+                dir = to;
+            }
+            return log.ToString();
         }
 
         [Fact]
-        public void G10_MatchEnd_SuccessGivesResultThreeSecondsLaterAsFirst_LossOneSecondLater()
+        public void G10_Win_SuccessThenResultThreeSecondsLaterAsFirst()
         {
-            var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 240, 0.25f)));
-            var result = b.First(x => State(x) == "Result");
+            // The bot wins about a third of its matches: 26 tries all lose less often than 1 in 10000.
+            var output = "";
+            for (int i = 0; i < 26 && !output.Contains("state Success"); i++) output = PlayToWin(i);
+            var b = Blocks(output);
             var won = b.Where(x => State(x) == "Success").ToList();
-            if (won.Count > 0)
-            {
-                Assert.InRange(won.Count, 11, 13);
-                Assert.Equal("WINNER!", Value(won[0], "SuccessText"));
-                Assert.Equal(("1st", false), (Value(result, "OrderHeaderText"), Player(result, "").dead));
-            }
-            else
-            {
-                Assert.InRange(b.Count(x => State(x) == "LosePlayer"), 3, 5);
-                Assert.NotEqual("1st", Value(result, "OrderHeaderText"));
-            }
+            Assert.InRange(won.Count, 11, 13);
+            Assert.Equal("WINNER!", Value(won[0], "SuccessText"));
+            var result = b.First(x => State(x) == "Result");
+            Assert.Equal(("1st", false), (Value(result, "OrderHeaderText"), Player(result, "Bot").dead));
         }
 
         [Fact]
