@@ -127,36 +127,66 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G6_Drag_SteersThePlayer_ReleaseStops()
+        public void G6_Drag_SteersAndGrowsTheBall_ReleaseThrowsItFrom06_NewOneAfter()
         {
-            var b = Blocks(Game.Play(ToGame + "; show; drag 0 100 0.3; show; release; wait 0.1; show"));
-            var (start, moved, after) = (Player(b[0], ""), Player(b[1], ""), Player(b[2], ""));
-            Assert.Equal(("Game", 0f, 0f), (State(b[0]), start.x, start.z));
-            Assert.InRange(moved.z, 0.5f, 3f);
-            Assert.InRange(Math.Abs(moved.x), 0f, moved.z / 2);
-            Assert.Equal(0f, moved.y);
-            Assert.InRange(after.z - moved.z, 0f, 0.3f);
+            // No size is shown, but a held ball of size s gives each step 0.2 / (0.2 + s) + 1 times the input and no
+            // ball 2, so the pace tells the ball. Runs where an enemy came near or hit the player are played again.
+            string T(int n) => string.Concat(Enumerable.Repeat("; wait 0.1; show", n));
+            var script = ToGame + "; show; drag 0 100 0.05" + T(12) + "; release; drag 100 0 0.05" + T(3) + "; release; wait 0.5; show; drag 0 -10 0.1; release; wait 0.1; show; drag 0 -100 0.05" + T(6);
+            for (int run = 0; run < 8; run++)
+            {
+                var b = Blocks(Game.Play(script));
+                var p = b.Select(x => new Vector2(Player(x, "").x, Player(x, "").z)).ToList();
+                if (b.Count != 24 || b.Any(x => Player(x, "").y != 0) || b.Select((x, i) => Regex.Matches(string.Join("\n", x), @"player .+: position \(([-\d.]+), [-\d.]+, ([-\d.]+)\)")
+                    .Any(m => Vector2.Distance(p[i], new Vector2(float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture))) < 2.5f)).Any(n => n)) continue;
+                float Pace(int i, int j) => Vector2.Distance(p[i], p[j]) / (j - i);
+                Assert.Equal("Game", State(b[0]));
+                Assert.True(p[12].Y > 5 && Math.Abs(p[12].X) < p[12].Y / 4 && p[15].X - p[13].X > 1.5f && p[18].Y - p[23].Y > 2, "steered along the drags");
+                Assert.True(Pace(1, 4) > 1.025f * Pace(9, 12), "the held ball grows with the distance, so the pace falls");
+                Assert.True(Pace(13, 15) > 1.5f * Pace(9, 12), "the release threw the ball");
+                Assert.InRange(Pace(15, 16), 0f, 0.3f);
+                Assert.True(Pace(18, 21) < 0.8f * Pace(13, 15), "a new ball came, and a release below 0.6 kept it");
+                return;
+            }
+            Assert.Fail("an enemy came near in every run");
         }
 
         [Fact]
-        public void G7_G8_IdlePlayer_IsKnockedOffByAThrow_KillerCreditedAndGrows()
+        public void G7_G8_IdlePlayer_IsKnockedOffByAThrow_KillerCreditedAndGrows_PlayersKillsCountedAndPopped()
         {
-            var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 200, 0.25f)));
-            var lose = b.Where(x => State(x) == "LosePlayer").ToList();
-            var result = b.First(x => State(x) == "Result");
-            var killer = Value(result, "KillerName");
-            var me = Player(lose[0], "");
-            Assert.Equal((0, true), (me.lives, me.dead));
-            // Only a snowball lifts a player; a bump only pushes it aside and credits no one.
-            if (!b.Take(b.IndexOf(lose[0])).Any(x => Player(x, "").y > 1)) { Assert.Equal("", killer); return; }
-            // The credit shows only while the killer lives: a destroyed one reads as null.
-            if (string.IsNullOrEmpty(killer)) return;
-            Assert.StartsWith("killed by ", killer);
-            // The player had no kills, so its killer grows by 0.5.
-            var before = b[b.IndexOf(lose[0]) - 1];
-            if (new[] { before, lose[2] }.Any(x => !x.Any(l => l.StartsWith("player " + killer.Substring(10) + ": ")))) return; // the killer fell too
-            Assert.Equal(Player(before, killer.Substring(10)).scale + 0.5f, Player(lose[2], killer.Substring(10)).scale, 2);
-            Assert.InRange(lose.Count, 3, 5);
+            // Only a snowball lifts a player; a bump only pushes it aside and credits no one. The credit shows only
+            // while the killer lives. Runs that end otherwise are played again.
+            bool credited = false;
+            for (int run = 0; run < 5 && !credited; run++)
+            {
+                var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 200, 0.25f)));
+                int lose = b.FindIndex(x => State(x) == "LosePlayer");
+                var killer = Value(b.First(x => State(x) == "Result"), "KillerName");
+                Assert.Equal((0, true), (Player(b[lose], "").lives, Player(b[lose], "").dead));
+                Assert.InRange(b.Count(x => State(x) == "LosePlayer"), 3, 5);
+                if (!b.Take(lose).Any(x => Player(x, "").y > 1)) Assert.Equal("", killer);
+                else if (credited = !string.IsNullOrEmpty(killer))
+                    // Its killer grows by (the player's kills + 1) × 0.5.
+                    Assert.Equal(Player(b[lose - 1], killer.Substring(10)).scale + 0.5f * int.Parse(Value(b[lose - 1], "KillCounter").Substring(5)) + 0.5f, Player(b[lose + 2], killer.Substring(10)).scale, 2);
+            }
+            Assert.True(credited, "no run where a throw knocked the player off and its killer lived");
+            // The player's kills: each raises "Kill:N" by one and pops up "+K" (the victim's kills + 1), and the player grows by K × 0.5.
+            var o = "";
+            for (int i = 0; i < 8 && !o.Contains("KillCounter: Kill:1"); i++) o = PlayToWin(i);
+            var g = Blocks(o).Where(x => x.Any(l => l.StartsWith("player Bot: "))).ToList();
+            int Kills(int i) => int.Parse(Value(g[i], "KillCounter")?.Substring(5) ?? "-1");
+            int checkedKills = 0;
+            for (int i = 1; i < g.Count; i++)
+            {
+                bool shown = Value(g[i], "ScaleUpText") != null;
+                if (Kills(i) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
+                Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
+                int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
+                if (i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) > Kills(i))) continue;
+                Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 2);
+                checkedKills++;
+            }
+            Assert.True(checkedKills > 0, "no kill by the player");
         }
 
         [Fact]
@@ -167,7 +197,7 @@ namespace Snowball.Tests.GameTests
             var rescued = b.FindIndex(x => Player(x, "").lives == 0);
             Assert.True(rescued > 0, "a life was spent");
             Assert.False(Player(b[rescued], "").dead);
-            Assert.Contains(b.Skip(rescued), x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 0f and <= 4.01f);
+            Assert.Contains(b.Skip(rescued), x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 3.3f and <= 4.01f);
             Assert.True(Player(b.Last(), "").dead);
         }
 
