@@ -59,7 +59,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Keys.TryGetValue(key, out var v) ? v : defaultValue;
         public static bool HasKey(string key) => Keys.ContainsKey(key);
         public static void DeleteKey(string key) { if (Keys.Remove(key)) Save(); }
-        public static void DeleteAll() { Keys.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);

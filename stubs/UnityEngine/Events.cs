@@ -59,7 +59,6 @@ namespace UnityEngine.Events
         internal void AddPersistentCall(PersistentCall call) => m_PersistentCalls.Add(call);
         protected void Add(Delegate call) => (calls ??= new List<Delegate>()).Add(call);
         protected void Remove(Delegate call) => calls?.RemoveAll(c => c.Equals(call));
-        public void RemoveAllListeners() => calls?.Clear();
 
         /// <summary>Runs the persistent calls, then hands back the run-time listeners as they stood when the event fired.</summary>
         protected Delegate[] Fire(params object[] args)

@@ -29,11 +29,6 @@ namespace UnityEngine
             if (routine != null) routine.done = true;
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var c in EngineHost.coroutines) if (c.owner == this) c.done = true;
-        }
-
         public static void print(object message) => Debug.Log(message);
     }
 
