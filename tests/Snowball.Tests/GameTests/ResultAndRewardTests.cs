@@ -234,7 +234,8 @@ namespace Snowball.Tests.GameTests
                 Assert.Contains("fov 60", show);
             }
             Follows(shows[1], "");
-            var result = shows.First(s => s.StartsWith("state: Result"));
+            // ResultUI fills in a frame after Result starts.
+            var result = shows.First(s => s.StartsWith("state: Result") && s.Contains("ExpText: "));
             var killer = Val(result, "KillerName");
             if (!string.IsNullOrEmpty(killer) && Player(result, killer.Substring(10)) is { dead: false }) Follows(result, killer.Substring(10));
         }

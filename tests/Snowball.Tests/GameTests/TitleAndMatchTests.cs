@@ -161,7 +161,7 @@ namespace Snowball.Tests.GameTests
             {
                 var b = Blocks(Game.Play(Timeline("wait 0.1; click StartButton; wait 6", 200, 0.25f)));
                 int lose = b.FindIndex(x => State(x) == "LosePlayer");
-                var killer = Value(b.First(x => State(x) == "Result"), "KillerName");
+                var killer = Value(b.Last(x => State(x) == "Result"), "KillerName");
                 Assert.Equal((0, true), (Player(b[lose], "").lives, Player(b[lose], "").dead));
                 Assert.InRange(b.Count(x => State(x) == "LosePlayer"), 3, 5);
                 if (!b.Take(lose).Any(x => Player(x, "").y > 1)) Assert.Equal("", killer);
@@ -298,7 +298,8 @@ namespace Snowball.Tests.GameTests
             var won = b.Where(x => State(x) == "Success").ToList();
             Assert.InRange(won.Count, 11, 13);
             Assert.Equal("WINNER!", Value(won[0], "SuccessText"));
-            var result = b.First(x => State(x) == "Result");
+            // ResultUI fills its header a frame after Result starts: read the last show, a second into Result.
+            var result = b.Last(x => State(x) == "Result");
             Assert.Equal(("1st", false), (Value(result, "OrderHeaderText"), Player(result, "Bot").dead));
         }
 
