@@ -237,7 +237,9 @@ namespace Snowball.Tests.GameTests
             // ResultUI fills in a frame after Result starts.
             var result = shows.First(s => s.StartsWith("state: Result") && s.Contains("ExpText: "));
             var killer = Val(result, "KillerName");
-            if (!string.IsNullOrEmpty(killer) && Player(result, killer.Substring(10)) is { dead: false }) Follows(result, killer.Substring(10));
+            // A killer whose name another enemy shares can't be told apart.
+            if (!string.IsNullOrEmpty(killer) && Regex.Matches(result, $"player {Regex.Escape(killer.Substring(10))}: ").Count == 1
+                && Player(result, killer.Substring(10)) is { dead: false }) Follows(result, killer.Substring(10));
         }
 
         [Fact]
