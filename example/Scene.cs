@@ -131,7 +131,7 @@ static class Scene
             part.AddComponent<MeshRenderer>().sharedMaterials = new[] { Mat("Snow", Color.white), Mat("Ice", Color.white) };
         }
         var spawns = Go("SpawnPoints", go.transform);
-        for (int i = 0; i < 6; i++) Go("Spawn" + i, spawns.transform, Quaternion.Euler(0, i * 60, 0) * Vector3.forward * (n * tile * 0.3f));
+        for (int i = 0; i < 9; i++) Go("Spawn" + i, spawns.transform, Quaternion.Euler(0, i * 40, 0) * Vector3.forward * (n * tile * 0.3f));
         return Add<Field>(go, "SpawnPointParent", spawns.transform, "BreakablePartParent", parts.transform);
     }
 
@@ -191,7 +191,7 @@ static class Scene
         gm.AddComponent<StateManager>();
         gm.AddComponent<SettingManager>();
         Add<ScoreManager>(gm, "player", player);
-        Add<GameRuleController>(gm, "player", player, "EnemyPrefab", enemy, "enemyNum", 3);
+        Add<GameRuleController>(gm, "player", player, "EnemyPrefab", enemy, "enemyNum", 9);
         Add<FieldManager>(gm, "stages", fields, "timeOfOnePlay", 60f);
         Add<PoolManager>(gm, "snowballPrefab", snowBall, "wheelTrailPrefab", trailPrefab.AddComponent<TrailForPool>(), "blowEffectPrefab", Effect("BlowEffect"),
             "crashEffectPrefab", Effect("CrashEffect"), "poolParent", Go("Pools").transform);
@@ -223,6 +223,25 @@ static class Scene
         // UI.
         var canvas = Go("Canvas", null, new Vector3(Screen.width / 2, Screen.height / 2)).transform;
 
+        // SkinUI starts before TitleUI, so its Title handler has HasUnusedSkin ready when TitleUI's reads it.
+        var skin = Ui("SkinUI", canvas);
+        var skinUI = skin.AddComponent<SkinUI>();
+        var wrap = Ui("Wrap", skin.transform);
+        var scroll = Ui("SkinScroll", wrap.transform);
+        var selectors = Ui("SkinSelectors", scroll.transform);
+        var selectPrefab = Ui("SkinSelectButton", null);
+        Img("NewSkinIcon", selectPrefab.transform);
+        var colorPrefab = Ui("ColorButton", null);
+        colorPrefab.AddComponent<Image>();
+        var achievement = Ui("AchievementGauge", wrap.transform);
+        Add<AchievementGauge>(achievement, "gauge", Img("AchievementBar", achievement.transform),
+            "descriptionText", Txt("AchievementDescription", achievement.transform), "ratioText", Txt("AchievementRatio", achievement.transform));
+        Set(skinUI, "scrollSnap", Add<ScrollSnap>(scroll, "content", selectors.transform), "wrap", wrap.transform, "SkinSelectorBase", selectors.transform,
+            "SkinSelectButtonPrefab", selectPrefab.transform, "ColorSelectorBase", Ui("ColorSelectors", wrap.transform).transform,
+            "ColorSelectButtonPrefab", colorPrefab.AddComponent<EffectButton>(), "achievementGauge", achievement.GetComponent<AchievementGauge>(),
+            "SelectSkinButton", Btn("SelectButton", wrap.transform, "SELECT", skinUI, "OnClickSelectSekinButton"));
+        Btn("CancelButton", wrap.transform, "CANCEL", skinUI, "OnClickCancelButton");
+
         var title = Ui("TitleUI", canvas);
         var titleUI = title.AddComponent<TitleUI>();
         var nameField = Img("NameField", title.transform).gameObject.AddComponent<InputField>();
@@ -242,32 +261,16 @@ static class Scene
             new List<EffectButtonToggle> { Toggle("QualityLow", setting.transform), Toggle("QualityMiddle", setting.transform), Toggle("QualityHigh", setting.transform) });
         Add<SettingUI>(setting, "BackButton", Btn("SettingBackButton", setting.transform, "BACK"), "VibrationButton", Toggle("VibrationButton", setting.transform), "QualityTab", tab);
 
-        var skin = Ui("SkinUI", canvas);
-        var skinUI = skin.AddComponent<SkinUI>();
-        var wrap = Ui("Wrap", skin.transform);
-        var scroll = Ui("SkinScroll", wrap.transform);
-        var selectors = Ui("SkinSelectors", scroll.transform);
-        var selectPrefab = Ui("SkinSelectButton", null);
-        Img("NewSkinIcon", selectPrefab.transform);
-        var colorPrefab = Ui("ColorButton", null);
-        colorPrefab.AddComponent<Image>();
-        var achievement = Ui("AchievementGauge", wrap.transform);
-        Add<AchievementGauge>(achievement, "gauge", Img("AchievementBar", achievement.transform),
-            "descriptionText", Txt("AchievementDescription", achievement.transform), "ratioText", Txt("AchievementRatio", achievement.transform));
-        Set(skinUI, "scrollSnap", Add<ScrollSnap>(scroll, "content", selectors.transform), "wrap", wrap.transform, "SkinSelectorBase", selectors.transform,
-            "SkinSelectButtonPrefab", selectPrefab.transform, "ColorSelectorBase", Ui("ColorSelectors", wrap.transform).transform,
-            "ColorSelectButtonPrefab", colorPrefab.AddComponent<EffectButton>(), "achievementGauge", achievement.GetComponent<AchievementGauge>(),
-            "SelectSkinButton", Btn("SelectButton", wrap.transform, "SELECT", skinUI, "OnClickSelectSekinButton"));
-        Btn("CancelButton", wrap.transform, "CANCEL", skinUI, "OnClickCancelButton");
-
         var matching = Ui("MatchingUI", canvas);
         var slot = Ui("MatchingSlot", null);
         Add<MatchingPlayerData>(slot, "rankIcon", Img("SlotRankIcon", slot.transform));
         // The slots are laid out side by side, so the players shown in them don't touch.
         var slots = Ui("MatchingPlayers", matching.transform);
         var grid = slots.AddComponent<GridLayoutGroup>();
-        grid.cellSize = new Vector2(250, 400);
-        grid.spacing = new Vector2(20, 20);
+        grid.cellSize = new Vector2(200, 300);
+        grid.spacing = new Vector2(10, 10);
+        grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        grid.constraintCount = 5;
         Add<MatchingUI>(matching, "Player", player, "matchingPlayersBase", slots.transform, "matchingPlayerObj", slot.transform,
             "joinedPlayerNameBase", Ui("JoinedNames", matching.transform).transform, "joinedPlayerNameText", Ui("JoinedName", null).AddComponent<Text>());
 

@@ -71,6 +71,7 @@ public class GameRuleController : HyperCasual.SingletonMonoBehaviour<GameRuleCon
 
     void InitGame()
     {
+        player.Rank = ScoreManager.Instance.Rank;
         SetEnemies(enemyNum);
         nowPlayerCount = PlayerNum;
     }

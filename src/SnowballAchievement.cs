@@ -170,7 +170,7 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         SetAC("KillTotal100", aKillTotal100);
 
         //達成条件の監視開始
-        score.OnUpdateKillPerOneGame.Subscribe(count =>
+        score.OnUpdateTotalKill.Subscribe(count =>
         {
             aKillTotal100.TryAchieving();
         });

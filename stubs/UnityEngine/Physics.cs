@@ -12,7 +12,15 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public bool useGravity = true, isKinematic;
+        public bool useGravity = true;
+        [SerializeField] bool m_IsKinematic;
+
+        /// <summary>Turning a body kinematic stops it.</summary>
+        public bool isKinematic
+        {
+            get => m_IsKinematic;
+            set { if (value) velocity = angularVelocity = Vector3.zero; m_IsKinematic = value; }
+        }
 
         public Vector3 position { get => transform.position; set => transform.position = value; }
 

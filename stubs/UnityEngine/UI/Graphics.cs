@@ -73,10 +73,14 @@ namespace UnityEngine.UI
         public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = value; }
 
-        // Places the active children in cells, row by row from the top left, as Unity's canvas
-        // update does before drawing.
+        // Runs the layout passes, then places the active children in cells, row by row from the
+        // top left, as Unity's canvas update does before drawing.
         void LateUpdate()
         {
+            CalculateLayoutInputHorizontal();
+            CalculateLayoutInputVertical();
+            SetLayoutHorizontal();
+            SetLayoutVertical();
             var items = new System.Collections.Generic.List<Transform>();
             for (int i = 0; i < transform.childCount; i++)
                 if (transform.GetChild(i).gameObject.activeSelf) items.Add(transform.GetChild(i));

@@ -4,6 +4,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using HyperCasual.Storages;
+using UnityEngine;
 
 namespace Snowball.Tests.GameTests
 {
@@ -15,6 +17,19 @@ namespace Snowball.Tests.GameTests
             var dir = Path.Combine(Path.GetTempPath(), "snowball-game-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        /// <summary>A store of the game's saved data in a data folder, to set what a player has saved before a start.</summary>
+        public static KeyValueStore Store(string data, string name)
+        {
+            var home = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify);
+            return new KeyValueStoreRepository(new ObjectStorage(new Folder(Path.Combine(data, Path.GetRelativePath(home, Application.persistentDataPath))))).Get(name);
+        }
+
+        sealed class Folder : DataPath
+        {
+            public Folder(string path) => Path = path;
+            public string Path { get; }
         }
 
         static Process Start(string data)
@@ -43,7 +58,9 @@ namespace Snowball.Tests.GameTests
         /// <summary>A running game that takes commands a batch at a time, to play by what it printed.</summary>
         public sealed class Session : IDisposable
         {
-            readonly Process process = Start(null);
+            readonly Process process;
+
+            public Session(string data = null) => process = Start(data);
 
             /// <summary>Runs the commands, then reads what they printed up to an end marker (a click on a missing object).</summary>
             public string Send(string commands)

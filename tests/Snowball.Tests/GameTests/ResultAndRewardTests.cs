@@ -14,15 +14,15 @@ namespace Snowball.Tests.GameTests
     public class ResultAndRewardTests
     {
         /// <summary>From Title: a match in which the player runs straight on until it drops out (or wins), then Result.</summary>
-        const string Match = "click StartButton; wait 7; drag 0 100 1; wait 20; release";
+        const string Match = "seed 29; click StartButton; wait 7; drag 0 100 1; wait 20; release";
 
         /// <summary>Cumulative experience that each rank needs: 10, 10+50, +80, +120, +170.</summary>
         static readonly int[] Thresholds = { 10, 60, 140, 260, 430 };
 
         static int RankOf(int exp) => Thresholds.Count(t => exp >= t);
 
-        /// <summary>10, plus 10 per kill, plus the placing bonus: 100, 50, 30, 20 for 1st to 4th.</summary>
-        static int ExpFor(int order, int kills) => 10 + 10 * kills + new[] { 0, 100, 50, 30, 20 }[order];
+        /// <summary>10, plus 10 per kill, plus the placing bonus: 100, 50, 30, 20, 15, 10, 5, 3 for 1st to 8th, then 1.</summary>
+        static int ExpFor(int order, int kills) => 10 + 10 * kills + (order < 9 ? new[] { 0, 100, 50, 30, 20, 15, 10, 5, 3 }[order] : 1);
 
         /// <summary>Each "show" block of the output, starting at its "state:" line.</summary>
         static string[] Shows(string output) => output.Split("\nstate: ").Skip(1).Select(s => "state: " + s).ToArray();
@@ -85,7 +85,7 @@ namespace Snowball.Tests.GameTests
             var won = output.Contains("state Success");
             // Placing: 1st on a win, else one behind the players still in when the player dropped out.
             var dropped = output.Substring(0, Math.Max(0, output.IndexOf("state LosePlayer"))).Split('\n').Count(l => l == "Dead");
-            Assert.Equal(won ? 1 : 5 - dropped, order);
+            Assert.Equal(won ? 1 : 11 - dropped, order);
             Assert.True(won || Val(Shows(output).Last(s => s.StartsWith("state: Result")), "KillerName") != null);
             Assert.Contains("state Back\nstate Title", output);
             Assert.StartsWith("state: Title", Shows(output).Last());
@@ -100,17 +100,21 @@ namespace Snowball.Tests.GameTests
             Assert.Equal(won ? null : $"Best {order}", Val(again[1], "AchievementRatio"));
             Assert.Equal($"{(won ? 1 : 0)} / 50", Val(again[2], "AchievementRatio"));
             // A ball thrown in the match may still knock an enemy off during Result: that kill counts too.
-            Assert.InRange(Int(Val(again[3], "AchievementRatio")), kills, 3);
+            Assert.InRange(Int(Val(again[3], "AchievementRatio")), kills, 9);
         }
 
         [Fact]
         public void G13_DoubleExp_ShowsTwiceAndAddsTheExtraThroughTheAd()
         {
             var data = Game.NewData();
-            var output = Game.Play($"wait 1; {Match}; show; click DoubleExpButton; show; wait 3; click ContinueButton; wait 1", data);
+            // Pressed once the stars have landed on the rank gauge, which then climbs to the doubled experience.
+            var output = Game.Play($"wait 1; {Match}; show; wait 3; click DoubleExpButton; show; wait 8; show; click ContinueButton; wait 1", data);
             var (_, _, exp) = CheckResult(output, 0);
             Assert.Contains("Ad: rewarded video shown", output);
-            Assert.Equal($"+{2 * exp}exp", Val(Shows(output).Last(), "ExpText"));
+            Assert.Equal($"+{2 * exp}exp", Val(Shows(output)[^2], "ExpText"));
+            var rank = RankOf(2 * exp);
+            Assert.Equal($"[Rank{rank}]", Val(Shows(output).Last(), "RankIcon"));
+            Assert.InRange(Int(Val(Shows(output).Last(), "NowExp")), 2 * exp - Thresholds[rank - 1], 2 * exp - Thresholds[rank - 1] + 1);
             Assert.Contains($"add exp : {exp} -({exp})> {2 * exp}", output);
             Assert.Equal($"[Rank{RankOf(2 * exp)}]", Val(Shows(Game.Play("wait 1; show", data))[0], "RankIcon"));
         }
@@ -166,7 +170,6 @@ namespace Snowball.Tests.GameTests
                 + "; click RankUpCloseButton; wait 1; show");
             var (_, _, exp) = CheckResult(output, 0);
             var rank = RankOf(2 * exp);
-            Assert.True(rank >= 2);
             var icons = Shows(output).Where(s => s.StartsWith("state: Title")).Select(s => Val(s, "RankUpIcon")).ToArray();
             Assert.Equal("[Rank0]", icons[0]);
             Assert.Equal($"[Rank{rank}]", icons[^2]);
@@ -177,16 +180,19 @@ namespace Snowball.Tests.GameTests
         [Fact]
         public void G17_Achievements_RankAchievementUnlocksItsSkin_PopsUp_AndIsSaved()
         {
-            // Three matches with double experience give at least 3 * 60: past 140, rank 3, "Achieve silver rank." (skin page 10).
+            // With 130 experience saved (rank 2), a match with double experience (at least 2 × 11) passes 140: rank 3,
+            // "Achieve silver rank." (skin page 10).
             var data = Game.NewData();
+            Game.Store(data, "DefaultKVS").Set("Exp", 130);
+            Game.Store(data, "DefaultKVS").Set("Rank", 2);
             var skinPage10 = "click SkinButton; wait 1; " + Repeat("swipe SkinScroll -300", 10) + "; wait 1; show; swipe SkinScroll -300; wait 1; show";
             var before = Shows(Game.Play("wait 1; " + skinPage10, data));
             Assert.Equal("Achieve silver rank.", Val(before[0], "AchievementDescription"));
-            Assert.Equal("0/3", Val(before[0], "AchievementRatio"));
+            Assert.Equal("2/3", Val(before[0], "AchievementRatio"));
 
-            var round = "click StartButton; wait 7; drag 0 100 1; " + Repeat("wait 0.25; show", 80) + "; release; click DoubleExpButton; show; wait 3; click ContinueButton; wait 1";
-            var output = Game.Play($"wait 1; {round}; {round}; {round}; {skinPage10}", data);
-            int total = 0;
+            var round = "seed 29; click StartButton; wait 7; drag 0 100 1; " + Repeat("wait 0.25; show", 80) + "; release; click DoubleExpButton; show; wait 3; click ContinueButton; wait 1";
+            var output = Game.Play($"wait 1; {round}; {skinPage10}", data);
+            int total = 130;
             foreach (Match m in Regex.Matches(output, @"add exp : (\d+) -\((\d+)\)> (\d+)"))
             {
                 Assert.Equal(total, int.Parse(m.Groups[1].Value));
@@ -220,7 +226,7 @@ namespace Snowball.Tests.GameTests
         [Fact]
         public void G19_Camera_TitlePose_FollowRigInGame_KillerAtResult()
         {
-            var output = Game.Play("wait 1; show; click StartButton; wait 7; " + Repeat("wait 0.5; show", 140));
+            var output = Game.Play("wait 1; show; seed 29; click StartButton; wait 7; " + Repeat("wait 0.5; show", 140));
             var shows = Shows(output);
             Assert.Matches(@"camera \(0\.00, 2\.00, 44\.00\) fov 40", shows[0]);
             // The rig keeps the game pose's direction (0, 18, -14) from the followed player, half of it

@@ -43,8 +43,8 @@ namespace Snowball.Tests.GameTests
         static string Timeline(string commands, int n, float step = 0.1f) =>
             commands + string.Concat(Enumerable.Repeat($"; wait {step.ToString(CultureInfo.InvariantCulture)}; show", n));
 
-        // With seed 1 the matching reveals take 3 s, so Game starts 5 s after the click.
-        const string ToGame = "wait 0.1; seed 1; click StartButton; wait 5.1";
+        // With seed 29 the matching reveals take 3.6 s, so Game starts 5.6 s after the click.
+        const string ToGame = "wait 0.1; seed 29; click StartButton; wait 5.7";
         // Runs straight off the field; without a life the match ends by LosePlayer, Result 1 s later.
         const string RunOff = "drag 0 300 3; release; wait 20";
 
@@ -88,23 +88,32 @@ namespace Snowball.Tests.GameTests
             Assert.Equal(("off", "on"), (Value(again, "VibrationButtonOff"), Value(again, "QualityHighOn")));
         }
 
+        /// <summary>The skin model a player (NAME) or the title preview ("title preview") wears, and its colour.</summary>
+        static string Skin(string[] block, string who) => block.First(l => l.StartsWith(who == "title preview" ? who : $"player {who}: ")).Split(" skin ")[1];
+
         [Fact]
-        public void G4_Skins_PagesShowLockedAchievement_SelectAndCancelReturnToTitle()
+        public void G4_Skins_LockedPageShowsItsAchievement_SelectAppliesAndSavesSkinAndColour_CancelChangesNothing()
         {
-            var b = Blocks(Game.Play("wait 0.1; show; click SkinButton; wait 0.5; show; swipe SkinScroll -300; wait 0.5; show; swipe SkinScroll -300; wait 0.5; show; " +
-                "swipe SkinScroll 300; wait 0.5; swipe SkinScroll 300; wait 0.5; show; click ColorButton(Clone); click SelectButton; wait 0.5; show; click SkinButton; wait 0.5; click CancelButton; wait 0.5; show"));
-            Assert.Equal(new[] { "Title", "SkinUI", "SkinUI", "SkinUI", "SkinUI", "Title", "Title" }, b.Select(State));
-            Assert.Null(Value(b[0], "NewSkinBadge"));
+            // A saved ball 2.5 times the player's size unlocks x2Snowball (page 5) at the start.
+            var data = Game.NewData();
+            Game.Store(data, "DefaultKVS").Set("ballSizeRate", 2.5f);
+            var b = Blocks(Game.Play("wait 0.1; show; click SkinButton; wait 0.5; show; swipe SkinScroll -300; wait 0.5; show; " + string.Concat(Enumerable.Repeat("swipe SkinScroll -300; ", 4)) +
+                "wait 0.5; click ColorButton(Clone) 2; click SelectButton; wait 0.5; show; click SkinButton; wait 0.5; click ColorButton(Clone) 1; click CancelButton; wait 0.5; show", data));
+            Assert.Equal(new[] { "Title", "SkinUI", "SkinUI", "Title", "Title" }, b.Select(State));
+            Assert.Equal(("NEW", "Model_Default colour (1.00, 1.00, 1.00)"), (Value(b[0], "NewSkinBadge"), Skin(b[0], "")));
             Assert.Equal("SELECT", Value(b[1], "SelectButtonLabel"));
             Assert.Equal(("Play again tommorow", "0/1", null), (Value(b[2], "AchievementDescription"), Value(b[2], "AchievementRatio"), Value(b[2], "SelectButtonLabel")));
-            Assert.Equal(("Play 7 consecutive days", "1/7"), (Value(b[3], "AchievementDescription"), Value(b[3], "AchievementRatio")));
-            Assert.Equal(("SELECT", null), (Value(b[4], "SelectButtonLabel"), Value(b[4], "AchievementDescription")));
+            var chosen = "Model_x2Snowball colour (0.20, 0.40, 1.00)";
+            Assert.Equal((null, chosen, chosen), (Value(b[3], "NewSkinBadge"), Skin(b[3], ""), Skin(b[3], "title preview")));
+            Assert.Equal((chosen, chosen), (Skin(b[4], ""), Skin(b[4], "title preview")));
+            var again = Blocks(Game.Play("wait 0.5; show", data))[0];
+            Assert.Equal((chosen, chosen), (Skin(again, ""), Skin(again, "title preview")));
         }
 
         [Fact]
         public void G5_StartMatch_MatchingJoinsEnemies_CountDownPlacesPlayers_GameTwoSecondsLater()
         {
-            var b = Blocks(Game.Play(Timeline("wait 0.1; seed 2; click StartButton", 60)));
+            var b = Blocks(Game.Play(Timeline("wait 0.1; seed 29; click StartButton", 60)));
             var matching = b.Where(x => State(x) == "Matching").ToList();
             var countDown = b.Where(x => State(x) == "CountDown").ToList();
             var game = b.First(x => State(x) == "Game");
@@ -112,7 +121,7 @@ namespace Snowball.Tests.GameTests
             Assert.Equal(joined.OrderBy(n => n), joined);
             Assert.True(joined.Distinct().Count() >= 3);
             var names = matching.Last().Where(l => l.StartsWith("JoinedName(Clone): ")).Select(l => l.Substring(19)).ToList();
-            Assert.Equal(4, names.Count);
+            Assert.Equal(10, names.Count);
             Assert.Equal(" joined", names[0]);
             var enemies = names.Skip(1).Select(n => n.Replace(" joined", "")).ToList();
             // The game's name list holds a few names more than once, so two enemies may share a name.
@@ -131,10 +140,10 @@ namespace Snowball.Tests.GameTests
         public void G6_Drag_SteersAndGrowsTheBall_ReleaseThrowsItFrom06_NewOneAfter()
         {
             // No size is shown, but a held ball of size s gives each step 0.2 / (0.2 + s) + 1 times the input and no
-            // ball 2, so the pace tells the ball. Runs where an enemy came near or hit the player are played again.
+            // ball 2, so the pace tells the ball. Runs where an enemy came near or hit the player are played again (with 9 enemies most are).
             string T(int n) => string.Concat(Enumerable.Repeat("; wait 0.1; show", n));
             var script = ToGame + "; show; drag 0 100 0.05" + T(12) + "; release; drag 100 0 0.05" + T(3) + "; release; wait 0.5; show; drag 0 -10 0.1; release; wait 0.1; show; drag 0 -100 0.05" + T(6);
-            for (int run = 0; run < 8; run++)
+            for (int run = 0; run < 60; run++)
             {
                 var b = Blocks(Game.Play(script));
                 var p = b.Select(x => new Vector2(Player(x, "").x, Player(x, "").z)).ToList();
@@ -172,15 +181,21 @@ namespace Snowball.Tests.GameTests
             }
             Assert.True(credited, "no run where a throw knocked the player off and its killer lived");
             // The player's kills: each raises "Kill:N" by one and pops up "+K" (the victim's kills + 1), and the player grows by K × 0.5.
+            // With 99 kills saved, the first one is the 100th and pops KillTotal100 up at once (the ball achievements, which
+            // could pop up first, are unlocked at the start by the saved ball size).
+            var data = Game.NewData();
+            Game.Store(data, "DefaultKVS").Set("totalKillCount", 99);
+            Game.Store(data, "DefaultKVS").Set("ballSizeRate", 4f);
             var o = "";
-            for (int i = 0; i < 8 && !o.Contains("KillCounter: Kill:1"); i++) o = PlayToWin(i);
+            for (int i = 0; i < 8 && !o.Contains("KillCounter: Kill:1"); i++) o = PlayToWin(i, data);
             var g = Blocks(o).Where(x => x.Any(l => l.StartsWith("player Bot: "))).ToList();
+            Assert.Contains("AchievedText: NEW SKIN!", g.First(x => Value(x, "KillCounter") == "Kill:1"));
             int Kills(int i) => int.Parse(Value(g[i], "KillCounter")?.Substring(5) ?? "-1");
             int checkedKills = 0;
             for (int i = 1; i < g.Count; i++)
             {
                 bool shown = Value(g[i], "ScaleUpText") != null;
-                if (Kills(i) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
+                if (Kills(i) < 0 || Kills(i - 1) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
                 Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
                 int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
                 if (i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) > Kills(i))) continue;
@@ -199,6 +214,9 @@ namespace Snowball.Tests.GameTests
             Assert.True(rescued > 0, "a life was spent");
             Assert.False(Player(b[rescued], "").dead);
             Assert.Contains(b.Skip(rescued), x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 3.3f and <= 4.01f);
+            // Turning kinematic for the rescue stopped the body, so it lands at the centre.
+            var landed = b.Skip(rescued).First(x => Player(x, "").y is > -0.05f and < 0.05f);
+            Assert.True(Math.Abs(Player(landed, "").x) + Math.Abs(Player(landed, "").z) < 1, "landed off the centre");
             Assert.True(Player(b.Last(), "").dead);
         }
 
@@ -226,13 +244,26 @@ namespace Snowball.Tests.GameTests
         /// <summary>
         /// Plays one match as "Bot": each tenth of a second it reads the players, circles the nearest enemy (off any
         /// enemy's line, inside the shrinking field) while its ball grows, then turns to where that enemy will be and
-        /// releases to throw. Returns all that was printed, with 16 shows a quarter second apart once Success starts.
+        /// releases to throw. Returns all that was printed, with 16 shows a quarter second apart once Success starts,
+        /// then what the commands after a win printed. With loseFirst, a lost match comes first, whose Result is left
+        /// for the roulette while an enemy falls (when one does within 15 s), so that it drops out after Result.
         /// </summary>
-        static string PlayToWin(int seed)
+        static string PlayToWin(int seed, string data = null, string afterWin = "", bool loseFirst = false)
         {
-            using var game = new Game.Session();
-            var log = new StringBuilder(game.Send($"wait 0.1; type NameField Bot; seed {seed}; click StartButton"));
-            while (!log.ToString().Contains("state Game")) log.Append(game.Send("wait 0.1"));
+            using var game = new Game.Session(data);
+            var log = new StringBuilder(game.Send("wait 0.1; type NameField Bot"));
+            if (loseFirst)
+            {
+                var lost = game.Send("seed 29; click StartButton");
+                while (!lost.Contains("state Game")) lost += game.Send("wait 0.1");
+                lost += game.Send("drag 0 300 3; release; wait 4; show");
+                for (int i = 0; i < 150 && !Regex.IsMatch(lost.Substring(lost.LastIndexOf("state: ")), @"^state: Result[\s\S]*RouletteButtonLabel[\s\S]*position \([-\d.]+, -([1-9]|\d\d)[\d.]*, .* dead False"); i++)
+                    lost += game.Send("wait 0.1; show");
+                log.Append(lost + game.Send("click RouletteButton; wait 1; click SpinButton; wait 13; click EndButton; wait 1"));
+            }
+            var start = log.Length;
+            log.Append(game.Send($"seed {seed}; click StartButton"));
+            while (!log.ToString(start, log.Length - start).Contains("state Game")) log.Append(game.Send("wait 0.1; show"));
             Vector2 dir = default, heading = default;
             var last = new Dictionary<string, Vector2>();
             float t = 0, moved = 1.2f, sinceThrow = 1;
@@ -240,7 +271,7 @@ namespace Snowball.Tests.GameTests
             {
                 var s = game.Send(command);
                 log.Append(s);
-                if (s.Contains("state Success")) { log.Append(game.Send(Timeline("show", 16, 0.25f))); break; }
+                if (s.Contains("state Success")) { log.Append(game.Send(Timeline("show", 16, 0.25f) + afterWin)); break; }
                 if (!s.Contains("state: Game")) break;
                 var ps = Regex.Matches(s, @"player (.*): position \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives \d+ dead False").Select(m =>
                 {
@@ -294,7 +325,12 @@ namespace Snowball.Tests.GameTests
         {
             // The bot wins about a third of its matches: 26 tries all lose less often than 1 in 10000.
             var output = "";
-            for (int i = 0; i < 26 && !output.Contains("state Success"); i++) output = PlayToWin(i);
+            // Saved rank 2; then double experience and the skin page of champTotal50 after the win: first place counts once a match.
+            var data = Game.NewData();
+            Game.Store(data, "DefaultKVS").Set("Exp", 70);
+            Game.Store(data, "DefaultKVS").Set("Rank", 2);
+            var afterWin = "; click DoubleExpButton; wait 3; click ContinueButton; wait 1; click SkinButton; wait 1; " + string.Concat(Enumerable.Repeat("swipe SkinScroll -300; ", 4)) + "wait 1; show";
+            for (int i = 0; i < 26 && !output.Contains("state Success"); i++) output = PlayToWin(i, data, afterWin, loseFirst: true);
             var b = Blocks(output);
             var won = b.Where(x => State(x) == "Success").ToList();
             Assert.InRange(won.Count, 11, 13);
@@ -302,6 +338,16 @@ namespace Snowball.Tests.GameTests
             // ResultUI fills its header a frame after Result starts: read the last show, a second into Result.
             var result = b.Last(x => State(x) == "Result");
             Assert.Equal(("1st", false), (Value(result, "OrderHeaderText"), Player(result, "Bot").dead));
+            Assert.Equal("1 / 50", Value(b.Last(), "AchievementRatio"));
+            // The player's slot, name tag and row (its own, at 1st) show the rank on the gauge, and the list holds no
+            // one of the match before.
+            var matching = b.Last(x => State(x) == "Matching");
+            var rank = Value(matching, "RankIcon");
+            Assert.NotEqual("[Rank0]", rank);
+            Assert.Equal((rank, rank), (Value(matching, "SlotRankIcon"), Value(b.Last(x => State(x) == "Game"), "NameRankIcon")));
+            var mine = result.Take(Array.IndexOf(result, "PlayerMark: YOU")).Reverse().ToArray();
+            Assert.Equal(("1st", rank), (Value(mine, "OrderPlace"), Value(mine, "OrderRankIcon")));
+            Assert.DoesNotContain("Exception", output);
         }
 
         [Fact]

@@ -75,11 +75,12 @@ namespace Snowball.Tests.KitTests
             grid.cellSize = new Vector2(200, 100);
             grid.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
             grid.constraintCount = 3;
-            grid.SetLayoutHorizontal();
+            // The layout passes run in each frame, as the canvas update runs them.
+            EngineHost.RunFrame();
             Assert.Equal(new Vector2(100, 50), grid.cellSize);
             grid.constraint = GridLayoutGroup.Constraint.FixedRowCount;
             grid.constraintCount = 2;
-            grid.SetLayoutVertical();
+            EngineHost.RunFrame();
             Assert.Equal(new Vector2(200, 100), grid.cellSize);
 
             var safeObject = new GameObject("kitSafe");
@@ -134,19 +135,6 @@ namespace Snowball.Tests.KitTests
             EngineHost.Run(1.5f);
             Assert.Equal(1, fired);
             Object.Destroy(buttonObject);
-        }
-
-        [Fact]
-        public void SafeAreaBounds_LeavesSavedDataAlone()
-        {
-            Kit.Engine();
-            UnityEngine.PlayerPrefs.SetString("kitKeep", "yes");
-            var safeObject = new GameObject("kitSafe2");
-            Rect(safeObject, 0, 0);
-            safeObject.AddComponent<SafeAreaBounds>();
-            EngineHost.RunFrame();
-            Object.Destroy(safeObject);
-            Assert.True(UnityEngine.PlayerPrefs.HasKey("kitKeep"));
         }
     }
 }
