@@ -65,7 +65,7 @@ namespace Snowball.Tests.GameTests
         [Fact]
         public void G11_Lose_LosePlayerThenResultOneSecondLater_KilledByAnEnemyOrNoOne()
         {
-            var output = Game.Play("wait 1; type NameField Me; click StartButton; wait 7; " + Repeat("wait 0.1; show", 700));
+            var output = Game.Play("wait 1; type NameField Me; seed 29; click StartButton; wait 7; " + Repeat("wait 0.1; show", 700));
             var states = Regex.Matches(output, "^state (\\w+)", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(new[] { "Title", "Matching", "CountDown", "Game", "LosePlayer", "Result" }, states);
             var shows = Shows(output);

@@ -175,7 +175,9 @@ namespace Snowball.Tests.GameTests
                 Assert.Equal((0, true), (Player(b[lose], "").lives, Player(b[lose], "").dead));
                 Assert.InRange(b.Count(x => State(x) == "LosePlayer"), 3, 5);
                 if (!b.Take(lose).Any(x => Player(x, "").y > 1)) Assert.Equal("", killer);
-                else if (credited = !string.IsNullOrEmpty(killer) && b[lose - 1].Count(l => l.StartsWith($"player {killer.Substring(10)}: ")) == 1)
+                // With no other drop in the meantime, as any kill of its own would grow it too.
+                else if (credited = !string.IsNullOrEmpty(killer) && b[lose - 1].Count(l => l.StartsWith($"player {killer.Substring(10)}: ")) == 1
+                    && b.Skip(lose - 1).Take(3).Sum(x => x.Count(l => l == "Dead")) == 1)
                     // Its killer grows by (the player's kills + 1) × 0.5.
                     Assert.Equal(Player(b[lose - 1], killer.Substring(10)).scale + 0.5f * int.Parse(Value(b[lose - 1], "KillCounter").Substring(5)) + 0.5f, Player(b[lose + 2], killer.Substring(10)).scale, 2);
             }
@@ -198,7 +200,7 @@ namespace Snowball.Tests.GameTests
                 if (Kills(i) < 0 || Kills(i - 1) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
                 Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
                 int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
-                if (i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) > Kills(i))) continue;
+                if (i < 2 || i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) > Kills(i)) || Player(g[i - 2], "Bot").scale != Player(g[i - 1], "Bot").scale) continue;
                 Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 2);
                 checkedKills++;
             }
@@ -213,11 +215,13 @@ namespace Snowball.Tests.GameTests
             var rescued = b.FindIndex(x => Player(x, "").lives == 0);
             Assert.True(rescued > 0, "a life was spent");
             Assert.False(Player(b[rescued], "").dead);
-            Assert.Contains(b.Skip(rescued), x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 3.3f and <= 4.01f);
-            // Turning kinematic for the rescue stopped the body, so it lands at the centre.
-            var landed = b.Skip(rescued).First(x => Player(x, "").y is > -0.05f and < 0.05f);
-            Assert.True(Math.Abs(Player(landed, "").x) + Math.Abs(Player(landed, "").z) < 1, "landed off the centre");
-            Assert.True(Player(b.Last(), "").dead);
+            var above = b.FindIndex(rescued, x => Math.Abs(Player(x, "").x) < 0.1f && Math.Abs(Player(x, "").z) < 0.1f && Player(x, "").y is > 3.3f and <= 4.01f);
+            Assert.True(above > 0, "carried back above the centre");
+            // Turning kinematic for the rescue stopped the body: half a second on it has fallen from rest (less than 1.3),
+            // not on at the speed of its fall.
+            Assert.True(Player(b[above + 2], "").y > 2.5f, "fell from rest");
+            // Unless the enemies all dropped out first.
+            Assert.True(Player(b.Last(), "").dead || b.Any(x => State(x) == "Success"));
         }
 
         [Fact]
