@@ -309,7 +309,12 @@ static class Scene
         star.AddComponent<Image>();
         var headerBase = Img("OrderHeader", result.transform);
         var rouletteButton = Btn("RouletteButton", result.transform, "ROULETTE");
-        Set(resultUI, "player", player, "UIforTop", top, "UIforUnder2", under, "orderListBase", Ui("OrderList", top.transform, new Vector3(0, 200)).transform,
+        // The placing list: one row a player, stacked in a single column that 10 rows fit.
+        var orderList = Ui("OrderList", top.transform, new Vector3(0, 200)).AddComponent<GridLayoutGroup>();
+        orderList.cellSize = new Vector2(900, 80);
+        orderList.constraint = GridLayoutGroup.Constraint.FixedColumnCount;
+        orderList.constraintCount = 1;
+        Set(resultUI, "player", player, "UIforTop", top, "UIforUnder2", under, "orderListBase", orderList.transform,
             "orderItemPrefab", order, "OrderHeaderBase", headerBase, "OrderHeaderText", Txt("OrderHeaderText", headerBase.transform), "ExpText", Txt("ExpText", result.transform),
             "KillCount", Txt("KillCount", result.transform), "PlayerKillerName", Txt("KillerName", under.transform), "HeaderImageTop3", Sprite("HeaderTop3"),
             "HeaderImageUnder4", Sprite("HeaderUnder4"), "ExpStarPrefab", star.AddComponent<StarAnimation>(), "RewardRouletteButton", rouletteButton,
