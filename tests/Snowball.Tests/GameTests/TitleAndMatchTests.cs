@@ -259,7 +259,7 @@ namespace Snowball.Tests.GameTests
             if (loseFirst)
             {
                 var lost = game.Send("seed 29; click StartButton");
-                while (!lost.Contains("state Game")) lost += game.Send("wait 0.1");
+                for (int i = 0; i < 300 && !lost.Contains("state Game"); i++) lost += game.Send("wait 0.1");
                 lost += game.Send("drag 0 300 3; release; wait 4; show");
                 for (int i = 0; i < 150 && !Regex.IsMatch(lost.Substring(lost.LastIndexOf("state: ")), @"^state: Result[\s\S]*RouletteButtonLabel[\s\S]*position \([-\d.]+, -([1-9]|\d\d)[\d.]*, .* dead False"); i++)
                     lost += game.Send("wait 0.1; show");
@@ -267,7 +267,7 @@ namespace Snowball.Tests.GameTests
             }
             var start = log.Length;
             log.Append(game.Send($"seed {seed}; click StartButton"));
-            while (!log.ToString(start, log.Length - start).Contains("state Game")) log.Append(game.Send("wait 0.1; show"));
+            for (int i = 0; i < 300 && !log.ToString(start, log.Length - start).Contains("state Game"); i++) log.Append(game.Send("wait 0.1; show"));
             Vector2 dir = default, heading = default;
             var last = new Dictionary<string, Vector2>();
             float t = 0, moved = 1.2f, sinceThrow = 1;
