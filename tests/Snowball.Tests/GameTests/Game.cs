@@ -22,8 +22,7 @@ namespace Snowball.Tests.GameTests
         /// <summary>A store of the game's saved data in a data folder, to set what a player has saved before a start.</summary>
         public static KeyValueStore Store(string data, string name)
         {
-            var home = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify);
-            return new KeyValueStoreRepository(new ObjectStorage(new Folder(Path.Combine(data, Path.GetRelativePath(home, Application.persistentDataPath))))).Get(name);
+            return new KeyValueStoreRepository(new ObjectStorage(new Folder(Path.Combine(data, "unity3d", Application.companyName, Application.productName)))).Get(name);
         }
 
         sealed class Folder : DataPath

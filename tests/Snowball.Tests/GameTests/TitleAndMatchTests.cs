@@ -327,7 +327,7 @@ namespace Snowball.Tests.GameTests
         [Fact]
         public void G10_Win_SuccessThenResultThreeSecondsLaterAsFirst()
         {
-            // The bot wins about a third of its matches: 26 tries all lose less often than 1 in 10000.
+            // With 10 players the bot wins about half of its matches: 26 tries all lose less often than 1 in a million.
             var output = "";
             // Saved rank 2; then double experience and the skin page of champTotal50 after the win: first place counts once a match.
             var data = Game.NewData();
