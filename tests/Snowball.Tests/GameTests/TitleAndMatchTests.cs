@@ -249,77 +249,86 @@ namespace Snowball.Tests.GameTests
         /// Plays one match as "Bot": each tenth of a second it reads the players, circles the nearest enemy (off any
         /// enemy's line, inside the shrinking field) while its ball grows, then turns to where that enemy will be and
         /// releases to throw. Returns all that was printed, with 16 shows a quarter second apart once Success starts,
-        /// then what the commands after a win printed. With loseFirst, a lost match comes first, whose Result is left
-        /// for the roulette while an enemy falls (when one does within 15 s), so that it drops out after Result.
+        /// then what the commands after a win printed. With more than one match, a lost match comes first, and the bot
+        /// plays again after each loss up to that many times; each lost Result is left for the roulette while an enemy
+        /// falls (when one does within 15 s), so that it drops out after Result.
         /// </summary>
-        static string PlayToWin(int seed, string data = null, string afterWin = "", bool loseFirst = false)
+        static string PlayToWin(int seed, string data = null, string afterWin = "", int matches = 1)
         {
             using var game = new Game.Session(data);
             var log = new StringBuilder(game.Send("wait 0.1; type NameField Bot"));
-            if (loseFirst)
+            void ToRoulette(string lost)
             {
-                var lost = game.Send("seed 29; click StartButton");
-                for (int i = 0; i < 300 && !lost.Contains("state Game"); i++) lost += game.Send("wait 0.1");
-                lost += game.Send("drag 0 300 3; release; wait 4; show");
                 for (int i = 0; i < 150 && !Regex.IsMatch(lost.Substring(lost.LastIndexOf("state: ")), @"^state: Result[\s\S]*RouletteButtonLabel[\s\S]*position \([-\d.]+, -([1-9]|\d\d)[\d.]*, .* dead False"); i++)
                     lost += game.Send("wait 0.1; show");
                 log.Append(lost + game.Send("click RouletteButton; wait 1; click SpinButton; wait 13; click EndButton; wait 1"));
             }
-            var start = log.Length;
-            log.Append(game.Send($"seed {seed}; click StartButton"));
-            for (int i = 0; i < 300 && !log.ToString(start, log.Length - start).Contains("state Game"); i++) log.Append(game.Send("wait 0.1; show"));
-            Vector2 dir = default, heading = default;
-            var last = new Dictionary<string, Vector2>();
-            float t = 0, moved = 1.2f, sinceThrow = 1;
-            for (string command = "show"; t < 90; t += 0.1f)
+            if (matches > 1)
             {
-                var s = game.Send(command);
-                log.Append(s);
-                if (s.Contains("state Success")) { log.Append(game.Send(Timeline("show", 16, 0.25f) + afterWin)); break; }
-                if (!s.Contains("state: Game")) break;
-                var ps = Regex.Matches(s, @"player (.*): position \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives \d+ dead False").Select(m =>
+                var lost = game.Send("seed 29; click StartButton");
+                for (int i = 0; i < 300 && !lost.Contains("state Game"); i++) lost += game.Send("wait 0.1");
+                ToRoulette(lost + game.Send("drag 0 300 3; release; wait 4; show"));
+            }
+            for (int match = 1; ; match++)
+            {
+                var start = log.Length;
+                log.Append(game.Send($"seed {seed}; click StartButton"));
+                for (int i = 0; i < 300 && !log.ToString(start, log.Length - start).Contains("state Game"); i++) log.Append(game.Send("wait 0.1; show"));
+                Vector2 dir = default, heading = default;
+                var last = new Dictionary<string, Vector2>();
+                float t = 0, moved = 1.2f, sinceThrow = 1;
+                for (string command = "show"; t < 90; t += 0.1f)
                 {
-                    float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
-                    return (name: m.Groups[1].Value, p: new Vector2(F(2), F(4)), y: F(3), scale: F(5));
-                }).ToList();
-                var before = last;
-                last = new Dictionary<string, Vector2>();
-                foreach (var p in ps) last[p.name] = p.p;
-                Vector2 Moved((string name, Vector2 p, float y, float scale) o) => o.p - before.GetValueOrDefault(o.name, o.p);
-                var me = ps.First(p => p.name == "Bot");
-                if (Moved(me).Length() > 0.05f) heading = Vector2.Normalize(Moved(me));
-                // The held ball appears 0.5 s after a throw and grows with the distance moved: (size + 0.1)² = 0.01 + 0.4 × distance.
-                if ((sinceThrow += 0.1f) > 0.7f) moved += Moved(me).Length() * ((me.scale - 1) * 0.5f + 1);
-                float size = MathF.Sqrt(0.01f + 0.4f * moved) - 0.1f;
-                var enemies = ps.Where(p => p.name != "Bot" && Math.Abs(p.y) < 0.3f).OrderBy(p => Vector2.Distance(p.p, me.p)).ToList();
-                var e = enemies.FirstOrDefault();
-                // Where the enemy will be when a ball (14 a second) reaches it; the centre when none stands.
-                var lead = e.name == null ? Vector2.Zero : e.p + Moved(e) * Vector2.Distance(e.p, me.p) / 1.4f;
-                float d = Vector2.Distance(lead, me.p), half = 15 * Math.Max(0.25f, 1 - t / 60);
-                var u = (lead - me.p) / Math.Max(d, 0.01f);
-                if (e.name != null && size >= 2.5f && d < 9 && Vector2.Dot(heading, u) > 0.97f)
-                {
-                    command = "release; wait 0.083; show";
-                    (dir, moved, sinceThrow) = (Vector2.Zero, 0, 0);
-                    continue;
+                    var s = game.Send(command);
+                    log.Append(s);
+                    if (s.Contains("state Success")) { log.Append(game.Send(Timeline("show", 16, 0.25f) + afterWin)); break; }
+                    if (!s.Contains("state: Game")) break;
+                    var ps = Regex.Matches(s, @"player (.*): position \(([-\d.]+), ([-\d.]+), ([-\d.]+)\) scale ([\d.]+) lives \d+ dead False").Select(m =>
+                    {
+                        float F(int i) => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
+                        return (name: m.Groups[1].Value, p: new Vector2(F(2), F(4)), y: F(3), scale: F(5));
+                    }).ToList();
+                    var before = last;
+                    last = new Dictionary<string, Vector2>();
+                    foreach (var p in ps) last[p.name] = p.p;
+                    Vector2 Moved((string name, Vector2 p, float y, float scale) o) => o.p - before.GetValueOrDefault(o.name, o.p);
+                    var me = ps.First(p => p.name == "Bot");
+                    if (Moved(me).Length() > 0.05f) heading = Vector2.Normalize(Moved(me));
+                    // The held ball appears 0.5 s after a throw and grows with the distance moved: (size + 0.1)² = 0.01 + 0.4 × distance.
+                    if ((sinceThrow += 0.1f) > 0.7f) moved += Moved(me).Length() * ((me.scale - 1) * 0.5f + 1);
+                    float size = MathF.Sqrt(0.01f + 0.4f * moved) - 0.1f;
+                    var enemies = ps.Where(p => p.name != "Bot" && Math.Abs(p.y) < 0.3f).OrderBy(p => Vector2.Distance(p.p, me.p)).ToList();
+                    var e = enemies.FirstOrDefault();
+                    // Where the enemy will be when a ball (14 a second) reaches it; the centre when none stands.
+                    var lead = e.name == null ? Vector2.Zero : e.p + Moved(e) * Vector2.Distance(e.p, me.p) / 1.4f;
+                    float d = Vector2.Distance(lead, me.p), half = 15 * Math.Max(0.25f, 1 - t / 60);
+                    var u = (lead - me.p) / Math.Max(d, 0.01f);
+                    if (e.name != null && size >= 2.5f && d < 9 && Vector2.Dot(heading, u) > 0.97f)
+                    {
+                        command = "release; wait 0.083; show";
+                        (dir, moved, sinceThrow) = (Vector2.Zero, 0, 0);
+                        continue;
+                    }
+                    var side = new Vector2(-u.Y, u.X);
+                    if (Vector2.Dot(side, -me.p) < 0) side = -side;
+                    var want = e.name == null ? u * Math.Min(d / 3, 1) : size >= 2.5f ? u : side + u * (d - 6) / 3;
+                    foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 10 && Moved(o).Length() > 0.01f))
+                    {
+                        // Out of the line an enemy walks (and would throw) along.
+                        var h = Vector2.Normalize(Moved(o));
+                        if (Vector2.Dot(h, Vector2.Normalize(me.p - o.p)) > 0.8f) want += Vector2.Normalize(me.p - o.p - h * Vector2.Dot(me.p - o.p, h)) * 4;
+                    }
+                    foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 4)) want += Vector2.Normalize(me.p - o.p) * 2;
+                    if (Math.Abs(me.p.X) > half - 2.5f) want.X -= Math.Sign(me.p.X) * 3;
+                    if (Math.Abs(me.p.Y) > half - 2.5f) want.Y -= Math.Sign(me.p.Y) * 3;
+                    // The body moves along the drag direction with its x squared: undo that, at a length up to 0.95.
+                    float n = Math.Min(want.Length(), 0.95f), r = Math.Abs(want.X) / Math.Max(Math.Abs(want.Y), 1e-4f), b = (MathF.Sqrt(r * r + 4 * n * n) - r) / 2;
+                    var to = new Vector2(Math.Sign(want.X) * MathF.Sqrt(Math.Max(0, n * n - b * b)), Math.Sign(want.Y) * b);
+                    command = FormattableString.Invariant($"drag {(to.X - dir.X) * 100:0.##} {(to.Y - dir.Y) * 100:0.##} 0.034; wait 0.05; show");
+                    dir = to;
                 }
-                var side = new Vector2(-u.Y, u.X);
-                if (Vector2.Dot(side, -me.p) < 0) side = -side;
-                var want = e.name == null ? u * Math.Min(d / 3, 1) : size >= 2.5f ? u : side + u * (d - 6) / 3;
-                foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 10 && Moved(o).Length() > 0.01f))
-                {
-                    // Out of the line an enemy walks (and would throw) along.
-                    var h = Vector2.Normalize(Moved(o));
-                    if (Vector2.Dot(h, Vector2.Normalize(me.p - o.p)) > 0.8f) want += Vector2.Normalize(me.p - o.p - h * Vector2.Dot(me.p - o.p, h)) * 4;
-                }
-                foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 4)) want += Vector2.Normalize(me.p - o.p) * 2;
-                if (Math.Abs(me.p.X) > half - 2.5f) want.X -= Math.Sign(me.p.X) * 3;
-                if (Math.Abs(me.p.Y) > half - 2.5f) want.Y -= Math.Sign(me.p.Y) * 3;
-                // The body moves along the drag direction with its x squared: undo that, at a length up to 0.95.
-                float n = Math.Min(want.Length(), 0.95f), r = Math.Abs(want.X) / Math.Max(Math.Abs(want.Y), 1e-4f), b = (MathF.Sqrt(r * r + 4 * n * n) - r) / 2;
-                var to = new Vector2(Math.Sign(want.X) * MathF.Sqrt(Math.Max(0, n * n - b * b)), Math.Sign(want.Y) * b);
-                command = FormattableString.Invariant($"drag {(to.X - dir.X) * 100:0.##} {(to.Y - dir.Y) * 100:0.##} 0.034; wait 0.05; show");
-                dir = to;
+                if (match == matches || log.ToString(start, log.Length - start).Contains("state Success")) break;
+                ToRoulette(game.Send("release; wait 1.5; show"));
             }
             return log.ToString();
         }
@@ -327,14 +336,15 @@ namespace Snowball.Tests.GameTests
         [Fact]
         public void G10_Win_SuccessThenResultThreeSecondsLaterAsFirst()
         {
-            // With 10 players the bot wins about half of its matches: 26 tries all lose less often than 1 in a million.
+            // The bot wins about a third of its matches on the first field and fewer on the second, which every other match
+            // uses: 8 sessions of up to 6 matches all lose less often than 1 in 100000.
             var output = "";
             // Saved rank 2; then double experience and the skin page of champTotal50 after the win: first place counts once a match.
             var data = Game.NewData();
             Game.Store(data, "DefaultKVS").Set("Exp", 70);
             Game.Store(data, "DefaultKVS").Set("Rank", 2);
             var afterWin = "; click DoubleExpButton; wait 3; click ContinueButton; wait 1; click SkinButton; wait 1; " + string.Concat(Enumerable.Repeat("swipe SkinScroll -300; ", 4)) + "wait 1; show";
-            for (int i = 0; i < 26 && !output.Contains("state Success"); i++) output = PlayToWin(i, data, afterWin, loseFirst: true);
+            for (int i = 0; i < 8 && !output.Contains("state Success"); i++) output = PlayToWin(i, data, afterWin, matches: 6);
             var b = Blocks(output);
             var won = b.Where(x => State(x) == "Success").ToList();
             Assert.InRange(won.Count, 11, 13);
