@@ -14,6 +14,7 @@ public class RankGauge : SingletonMonoBehaviour<RankGauge>
 
     private int rank;
     private float currentExp;
+    private Coroutine updateGaugeCoroutine;
 
     private void Start()
     {
@@ -49,7 +50,11 @@ public class RankGauge : SingletonMonoBehaviour<RankGauge>
 
     public void OnUpdateView(int next)
     {
-        StartCoroutine(UpdateGauge(next));
+        if (updateGaugeCoroutine != null)
+        {
+            StopCoroutine(updateGaugeCoroutine);
+        }
+        updateGaugeCoroutine = StartCoroutine(UpdateGauge(next));
     }
 
     IEnumerator UpdateGauge(int nextExp)

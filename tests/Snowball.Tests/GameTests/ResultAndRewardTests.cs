@@ -112,11 +112,26 @@ namespace Snowball.Tests.GameTests
             var (_, _, exp) = CheckResult(output, 0);
             Assert.Contains("Ad: rewarded video shown", output);
             Assert.Equal($"+{2 * exp}exp", Val(Shows(output)[^2], "ExpText"));
-            var rank = RankOf(2 * exp);
-            Assert.Equal($"[Rank{rank}]", Val(Shows(output).Last(), "RankIcon"));
-            Assert.InRange(Int(Val(Shows(output).Last(), "NowExp")), 2 * exp - Thresholds[rank - 1], 2 * exp - Thresholds[rank - 1] + 1);
+            GaugeShows(Shows(output).Last(), 2 * exp);
             Assert.Contains($"add exp : {exp} -({exp})> {2 * exp}", output);
             Assert.Equal($"[Rank{RankOf(2 * exp)}]", Val(Shows(Game.Play("wait 1; show", data))[0], "RankIcon"));
+
+            // Pressed as Result starts, before the stars land: the press's fill and the star's overlap, and the gauge
+            // stops at the doubled experience on Result and on the next Title.
+            using var game = new Game.Session();
+            var early = game.Send("wait 1; seed 29; click StartButton; wait 7; drag 0 100 1");
+            for (int i = 0; i < 300 && !early.Contains("state Result"); i++) early += game.Send("wait 0.1");
+            early += game.Send("click DoubleExpButton; wait 12; release; show; click ContinueButton; wait 1; show");
+            var first = Int(Regex.Match(early, @"add exp : 0 -\((\d+)\)").Groups[1].Value);
+            Assert.Contains($"add exp : {first} -({first})> {2 * first}", early);
+            Assert.All(Shows(early), show => GaugeShows(show, 2 * first));
+
+            void GaugeShows(string show, int total)
+            {
+                var rank = RankOf(total);
+                Assert.Equal($"[Rank{rank}]", Val(show, "RankIcon"));
+                Assert.InRange(Int(Val(show, "NowExp")), total - Thresholds[rank - 1], total - Thresholds[rank - 1] + 1);
+            }
         }
 
         /// <summary>A seed whose first Random.value falls in (low, high].</summary>
