@@ -325,6 +325,8 @@ namespace Snowball.Tests.GameTests
                         if (Vector2.Dot(h, Vector2.Normalize(me.p - o.p)) > 0.8f) want += Vector2.Normalize(me.p - o.p - h * Vector2.Dot(me.p - o.p, h)) * 4;
                     }
                     foreach (var o in enemies.Where(o => Vector2.Distance(o.p, me.p) < 4)) want += Vector2.Normalize(me.p - o.p) * 2;
+                    // Standing right on an enemy's line or spot leaves no way out of it: sidestep instead.
+                    if (!float.IsFinite(want.X + want.Y)) want = side;
                     if (Math.Abs(me.p.X) > half - 2.5f) want.X -= Math.Sign(me.p.X) * 3;
                     if (Math.Abs(me.p.Y) > half - 2.5f) want.Y -= Math.Sign(me.p.Y) * 3;
                     // The body moves along the drag direction with its x squared: undo that, at a length up to 0.95.
