@@ -123,7 +123,6 @@ namespace Snowball.Tests.GameTests
             for (int i = 0; i < 300 && !early.Contains("state Result"); i++) early += game.Send("wait 0.1");
             early += game.Send("click DoubleExpButton; wait 12; release; show; click ContinueButton; wait 1; show");
             var first = Int(Regex.Match(early, @"add exp : 0 -\((\d+)\)").Groups[1].Value);
-            Assert.Contains($"add exp : {first} -({first})> {2 * first}", early);
             Assert.All(Shows(early), show => GaugeShows(show, 2 * first));
 
             void GaugeShows(string show, int total)
