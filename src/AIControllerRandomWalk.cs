@@ -16,8 +16,8 @@ public class AIControllerRandomWalk
 
     public float UpdateIntervalTime { get; set; } = 2f;
 
-    readonly Quaternion leftTurn = Quaternion.Euler(0, 5, 0);
-    Quaternion rightTurn = Quaternion.Euler(0, -5, 0);
+    readonly Quaternion leftTurn = Quaternion.Euler(0, -5, 0);
+    Quaternion rightTurn = Quaternion.Euler(0, 5, 0);
 
     public virtual void Init(AIInputWrapper input, BallHolderController character, int layerMask)
     {

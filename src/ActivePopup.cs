@@ -41,7 +41,7 @@ public class ActivePopup : SingletonMonoBehaviour<ActivePopup>
         model.gameObject.SetActive(true);
 
         var ofsetY = 200;
-        transform.localPosition += Vector3.up * ofsetY;
+        transform.localPosition = defPos + Vector3.up * ofsetY;
 
         transform.DOLocalMoveY(defPos.y, 0.6f).SetEase(Ease.OutBack);
         // Starts after a 3.5 second delay, once the 0.6 second entrance has finished, so the two

@@ -6,7 +6,7 @@
  * and queues a new one. Entering the DeadArea either spends a life and tweens the body back above
  * the centre, or marks it dead, credits the last player who knocked it, and raises OnDead. State
  * subscriptions reset the counters when CountDown starts and return the held ball to the pool when
- * Back starts.
+ * Back starts; they end when the body is destroyed.
  */
 using DG.Tweening;
 using HyperCasual;
@@ -69,13 +69,14 @@ public class BallHolderController : MonoBehaviour
     /// </summary>
     public event Action OnHitSnowballToSnowball;
     public event Action OnHitSnowballToPlayer;
+    IDisposable onCountDownStart, onBackStart;
 
 
     private void Start()
     {
         rigid = gameObject.GetComponent<Rigidbody>();
         onGroundConditionLayerMask = LayerMask.GetMask("FieldCollider");
-        StateManager.CountDown.OnStart.Subscribe(_ =>
+        onCountDownStart = StateManager.CountDown.OnStart.Subscribe(_ =>
         {
             Init();
         });
@@ -96,7 +97,7 @@ public class BallHolderController : MonoBehaviour
             });
         };
 
-        StateManager.Back.OnStart.Subscribe(_ =>
+        onBackStart = StateManager.Back.OnStart.Subscribe(_ =>
         {
             // Any exception while returning the ball or stopping the coroutine is caught and
             // ignored.
@@ -117,6 +118,12 @@ public class BallHolderController : MonoBehaviour
             {
             }
         });
+    }
+
+    private void OnDestroy()
+    {
+        onCountDownStart?.Dispose();
+        onBackStart?.Dispose();
     }
 
     private void OnTriggerEnter(Collider other)
@@ -259,7 +266,7 @@ public class BallHolderController : MonoBehaviour
         // Squaring while keeping the sign softens small inputs: 0.5 becomes 0.25 and -0.5 becomes
         // -0.25, while full deflection stays at ±1.
         inputDir.x = Mathf.Abs(inputDir.x) * inputDir.x;
-        inputDir.y = Mathf.Abs(inputDir.y) * inputDir.y;
+        inputDir.z = Mathf.Abs(inputDir.z) * inputDir.z;
 
         if (inputDir.magnitude > 0)
         {

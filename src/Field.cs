@@ -29,7 +29,7 @@ public class Field : MonoBehaviour
     }
     public void Init()
     {
-        for(var i = BreakablePartParent.childCount - 1; i > 0; i--) {
+        for(var i = BreakablePartParent.childCount - 1; i >= 0; i--) {
             BreakableParts.Add(BreakablePartParent.GetChild(i));
         }
         coroutines = new Coroutine[BreakablePartParent.childCount];

@@ -31,6 +31,7 @@ public class InGameUI : SingletonMonoBehaviour<InGameUI>
     /// returns to it.
     /// </summary>
     private Vector3 scaleupTextDefPos;
+    private Tween scaleUpTween;
 
     /// <summary>
     /// Slot 0 labels the player, and later slots label enemies in the order ActiveEnemies yields
@@ -119,15 +120,17 @@ public class InGameUI : SingletonMonoBehaviour<InGameUI>
 
         player.OnKillPlayer += (count) =>
         {
+            // A new kill stops the previous popup's rise or hide, so only this one's timer hides it.
+            scaleUpTween?.Kill();
             scaleUpText.transform.position = scaleupTextDefPos;
             scaleUpText.gameObject.SetActive(true);
             // Shows count plus one, so a count of 2 displays "+3".
             scaleUpText.text = string.Format("+{0}", count + 1);
             // Rises 30 units in 0.2 seconds and holds for 1 second, then hides and snaps back to
             // its resting position.
-            scaleUpText.transform.DOMoveY(scaleupTextDefPos.y + 30f, 0.2f).SetEase(Ease.OutExpo).OnComplete(() =>
+            scaleUpTween = scaleUpText.transform.DOMoveY(scaleupTextDefPos.y + 30f, 0.2f).SetEase(Ease.OutExpo).OnComplete(() =>
            {
-               DOVirtual.DelayedCall(1f, () =>
+               scaleUpTween = DOVirtual.DelayedCall(1f, () =>
                {
                    scaleUpText.transform.position = scaleupTextDefPos;
                    scaleUpText.gameObject.SetActive(false);

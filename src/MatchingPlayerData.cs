@@ -15,7 +15,7 @@ public class MatchingPlayerData : MonoBehaviour
         modelInstance.transform.SetParent(transform);
 
         //Col, Pos, Rot, Scale; is magic number.
-        modelInstance.transform.position = new Vector3(0, 80, -50);
+        modelInstance.transform.localPosition = new Vector3(0, 80, -50);
         modelInstance.transform.rotation = Quaternion.Euler(4, 145, -4);
         modelInstance.transform.localScale = new Vector3(60, 60, 60);
     }

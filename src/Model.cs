@@ -53,17 +53,21 @@ public class Model : MonoBehaviour
         controller.OnLanding += ReactiveTrail;
         // Death casts off the trails the same way a jump does; CastOffTrail does not read the
         // direction it is passed.
-        controller.OnDead += () => CastOffTrail(Vector3.zero);
+        System.Action onDead = () => CastOffTrail(Vector3.zero);
+        controller.OnDead += onDead;
+        System.Action<int> onKillPlayer = null;
 
-        // When the model is destroyed, the jump and landing handlers are removed so the controller
-        // no longer calls into it.
+        // When the model is destroyed, its handlers are removed so the controller no longer calls
+        // into it.
         gameObject.OnDestroyAsObservable().Subscribe(_ =>
         {
             controller.OnJumping -= CastOffTrail;
             controller.OnLanding -= ReactiveTrail;
+            controller.OnDead -= onDead;
+            controller.OnKillPlayer -= onKillPlayer;
         });
 
-        controller.OnKillPlayer += (_) =>
+        controller.OnKillPlayer += onKillPlayer = (_) =>
         {
             foreach (var trail in trails)
             {

@@ -91,7 +91,7 @@ public class RankUpPopup : SingletonMonoBehaviour<RankUpPopup>
     {
         transform.DOScale(.2f, .5f).SetEase(Ease.InBack);
         transform.DOMove(RankGauge.Instance.transform.position, .5f).SetEase(Ease.InQuint);
-        BlindForRankUpView.DOFade(1f, .5f).OnComplete(() =>
+        BlindForRankUpView.DOFade(0f, .5f).OnComplete(() =>
         {
             BlindForRankUpView.gameObject.SetActive(false);
             this.gameObject.SetActive(false);

@@ -246,5 +246,6 @@ public class SnowBall : MonoBehaviour
         var effect = SingletonMonoBehaviour<PoolManager>.Instance.crashEffectPool.Rent();
         effect.transform.position = transform.GetChild(0).position - mainCamera.transform.forward * transform.localScale.x;
         effect.transform.localScale = transform.localScale * 0.3f;
+        effect.Play(0.7f, SingletonMonoBehaviour<PoolManager>.Instance.crashEffectPool);
     }
 }

@@ -77,7 +77,7 @@ public class SnowballAchievement : SingletonMonoBehaviour<SnowballAchievement>
         StateManager.Success.OnStart.DelayFrame(2).Subscribe(_ => aChamp.TryAchieving());
 
         //解除条件の割合
-        aChamp.RegisterRatioFunc(() => score.BestOrder / (1f));
+        aChamp.RegisterRatioFunc(() => score.BestOrder == 0 ? 0f : 1f / score.BestOrder);
         aChamp.RegisterRatioTextFunc(() => $"Best {score.BestOrder}");
         aChamp.AddListenerOnAchieved(a => ActivePopup.Instance.OpenAchievePopup(a));
 

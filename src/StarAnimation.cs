@@ -18,10 +18,10 @@ public class StarAnimation : MonoBehaviour {
         // A random point inside a circle of radius startCircleDistance; with 100 the burst lands
         // up to 100 units from start on the XY plane.
         var startPos = UnityEngine.Random.insideUnitCircle * startCircleDistance;
-        transform.DOLocalMove(start + new Vector3(startPos.x, startPos.y), 0.35F)
+        transform.DOMove(start + new Vector3(startPos.x, startPos.y), 0.35F)
             .SetEase(Ease.OutQuint)
             .OnComplete(() => {
-                transform.DOLocalMove(goal, 0.25F).OnComplete(() => {
+                transform.DOMove(goal, 0.25F).OnComplete(() => {
                     OnComplete?.Invoke();
                     Destroy(gameObject);
                 });

@@ -76,7 +76,7 @@ public class StateManager : HyperCasual.SingletonMonoBehaviour<StateManager> {
     public static readonly State Init = new State("Init");
     public static readonly State Title = new State("Title");
     public static readonly State SkinUI = new State("Skin");
-    public static readonly State SettingUI = new State("Skin");
+    public static readonly State SettingUI = new State("Setting");
     public static readonly State Matching = new State("Matching");
     public static readonly State CountDown = new State("CountDown");
     public static readonly State Game = new State("Game");

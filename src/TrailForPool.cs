@@ -3,6 +3,7 @@
  * before clearing itself and returning to its pool. It is also cleared and returned when Result
  * ends, and its trail time is set to 5 s when Game starts.
  */
+using System;
 using UnityEngine;
 using HyperCasual;
 using UniRx;
@@ -15,6 +16,7 @@ public class TrailForPool : MonoBehaviour {
     float lifetime;
     float deleteTime;
     bool isFirstStart = true;
+    IDisposable onResultEnd, onGameStart;
 
     public float startWidth {
         get { return trail.startWidth; }
@@ -28,13 +30,18 @@ public class TrailForPool : MonoBehaviour {
     private void OnEnable() {
         isFirstStart = false;
         trail = GetComponent<TrailRenderer>();
-        StateManager.Result.OnEnd.Subscribe(_ => {
+        onResultEnd = StateManager.Result.OnEnd.Subscribe(_ => {
             trail.time = 0;
             pool?.Return(this);
         });
-        StateManager.Game.OnStart.Subscribe(_ => {
+        onGameStart = StateManager.Game.OnStart.Subscribe(_ => {
             trail.time = 5;
         });
+    }
+
+    private void OnDisable() {
+        onResultEnd.Dispose();
+        onGameStart.Dispose();
     }
 
     void Update() {

@@ -1,7 +1,8 @@
 /*
  * Compares dotted Unity version strings part by part. Parts that are both integers compare as
- * numbers, and parts like 9f2 compare by leading number, then letter, then trailing digit. The
- * class also holds the kit version and a Unity version range as constants.
+ * numbers, and parts like 9f2 compare by leading number, then letter, then trailing number (a
+ * missing one counts as 0). The class also holds the kit version and a Unity version range as
+ * constants.
  */
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -52,15 +53,15 @@ namespace HyperCasual
 
                 // p1, p2, f1, b2 などになっている場合
                 // 1つ目の数値、文字列、2つ目の数値で比較する
-                var reg = new Regex(@"(?<n1>[0-9].*?)(?<s>[a-z].*?)(?<n2>[0-9]?)");
+                var reg = new Regex(@"(?<n1>[0-9]+)(?<s>[a-z]*)(?<n2>[0-9]*)");
 
                 // For "9f2" against "9f1", n1 is 9 and 9 and s is f and f, while n2 is 2 and 1, so
                 // the result is 2.CompareTo(1), which is positive.
                 var um = reg.Match(u);
                 var mm = reg.Match(m);
 
-                uv = int.Parse(um.Groups["n1"].Value);
-                mv = int.Parse(mm.Groups["n1"].Value);
+                int.TryParse(um.Groups["n1"].Value, out uv);
+                int.TryParse(mm.Groups["n1"].Value, out mv);
                 if (uv != mv)
                 {
                     return uv.CompareTo(mv);
@@ -75,15 +76,16 @@ namespace HyperCasual
                     return u.CompareTo(m);
                 }
 
-                uv = int.Parse(um.Groups["n2"].Value);
-                mv = int.Parse(mm.Groups["n2"].Value);
+                int.TryParse(um.Groups["n2"].Value, out uv);
+                int.TryParse(mm.Groups["n2"].Value, out mv);
                 if (uv != mv)
                 {
                     return uv.CompareTo(mv);
                 }
             }
-            // Reached when every part of larger matched the same part of smaller.
-            return 0;
+            // Reached when every part of larger matched the same part of smaller; when smaller has
+            // more parts, larger counts as older, so "2018.1" against "2018.1.9f2" gives -1.
+            return unityVersion.Length < minVersion.Length ? -1 : 0;
         }
     }
 }

@@ -85,8 +85,12 @@ namespace HyperCasual
                     actions.Clear();
                     hasActions = false;
                 }
+                // An action that throws is logged, and the rest of the copies still run.
                 foreach (var action in copied)
-                    action();
+                {
+                    try { action(); }
+                    catch (Exception e) { Debug.LogError(e); }
+                }
                 copied.Clear();
             }
         }

@@ -25,6 +25,7 @@ namespace DG.Tweening
         double time;
         Ease ease = Ease.OutQuad;
         bool relative;
+        bool killed;
         Action onComplete;
 
         internal Tween(UnityEngine.Object target, float duration, Func<bool, Action<float>> begin)
@@ -43,10 +44,13 @@ namespace DG.Tweening
 
         public Tween OnComplete(Action action) { onComplete = action; return this; }
 
+        /// <summary>Stops the tween where it is, without its OnComplete.</summary>
+        public void Kill() { killed = true; }
+
         bool Step()
         {
             // "is null" tells a tween without a target from one whose target was destroyed.
-            if (!(target is null) && target == null) return true;
+            if (killed || !(target is null) && target == null) return true;
             time += Time.deltaTime;
             if (time < delay) return false;
             set ??= begin(relative);

@@ -204,6 +204,7 @@ namespace HyperCasual.StageSystem {
                 scoreSet.totalContinueCount = continueCount;
                 
                 scoreSet.isStartStageCalled = false;
+                isNewRecord = true;
             }
 
             store.SetMultiKeysScope(() => {

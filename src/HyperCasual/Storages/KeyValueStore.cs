@@ -1,6 +1,6 @@
 /*
  * Named stores of string values that persist themselves through an ObjectStorage. Primitives and
- * strings go in through ToString and everything else as JsonUtility JSON. The typed getters parse
+ * strings go in as invariant text and everything else as JsonUtility JSON. The typed getters parse
  * values back and fall back to a default or default(T) when a key is missing or its text does not
  * parse. KeyValueStoreRepository caches one store per name and loads it on first request. Set and
  * Remove mark the store dirty and save at once while AutoSave is on, and Unity serialization goes
@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace HyperCasual.Storages
@@ -149,7 +150,7 @@ namespace HyperCasual.Storages
             // GetBool parse back.
             if (typeof(T).IsPrimitive || typeof(T) == typeof(string))
             {
-                keyValues[key] = value.ToString();
+                keyValues[key] = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
             }
             else
             {
@@ -222,7 +223,7 @@ namespace HyperCasual.Storages
                 return defaultValue;
             }
             var value = 0f;
-            if (float.TryParse(result, out value))
+            if (float.TryParse(result, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
@@ -280,11 +281,11 @@ namespace HyperCasual.Storages
                         }
                         else if (type == typeof(float))
                         {
-                            return (T)(object)(float.Parse(keyValues[key]));
+                            return (T)(object)(float.Parse(keyValues[key], CultureInfo.InvariantCulture));
                         }
                         else if (type == typeof(double))
                         {
-                            return (T)(object)(double.Parse(keyValues[key]));
+                            return (T)(object)(double.Parse(keyValues[key], CultureInfo.InvariantCulture));
                         }
                         else if (type == typeof(bool))
                         {

@@ -200,6 +200,7 @@ namespace HyperCasual.User
                 {
                     var part = Skin.GetPart(selectedName);
                     var group = GetSkinGroup(part);
+                    if (group == null) continue;
                     foreach (var skin in group.Skins)
                     {
                         skin.IsSelected = (skin.FullName == selectedName);
@@ -211,6 +212,7 @@ namespace HyperCasual.User
                 {
                     var part = Skin.GetPart(usedName);
                     var group = GetSkinGroup(part);
+                    if (group == null) continue;
                     foreach (var skin in group.Skins)
                     {
                         if (skin.FullName == usedName)

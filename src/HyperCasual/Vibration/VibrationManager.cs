@@ -187,9 +187,13 @@ namespace HyperCasual.Vibration
                     result = this.impactHeavy;
                     break;
                 case VibrationType.NotificationSuccess:
+                    result = this.notificationSuccess;
+                    break;
                 case VibrationType.NotificationWarning:
+                    result = this.notificationWarning;
+                    break;
                 case VibrationType.NotificationFailure:
-                    result = (notificationSuccess || notificationWarning || notificationFailure);
+                    result = this.notificationFailure;
                     break;
                 case VibrationType.UnityVibrate:
                     result = true;

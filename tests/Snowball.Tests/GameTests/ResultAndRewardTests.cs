@@ -98,6 +98,7 @@ namespace Snowball.Tests.GameTests
             Assert.Equal(exp - Thresholds[rank - 1], Int(Val(again[0], "NowExp")));
             Assert.Equal(Thresholds[rank] - Thresholds[rank - 1], Int(Val(again[0], "RequireExp")));
             Assert.Equal(won ? null : $"Best {order}", Val(again[1], "AchievementRatio"));
+            Assert.Equal(won ? null : $"fill {1f / order:0.00}", Val(again[1], "AchievementBar"));
             Assert.Equal($"{(won ? 1 : 0)} / 50", Val(again[2], "AchievementRatio"));
             // A ball thrown in the match may still knock an enemy off during Result: that kill counts too.
             Assert.InRange(Int(Val(again[3], "AchievementRatio")), kills, 9);

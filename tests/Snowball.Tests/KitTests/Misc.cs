@@ -40,6 +40,8 @@ namespace Snowball.Tests.KitTests
             Assert.True(Compare("2018.1.9p1", "2018.1.9f2") > 0);
             Assert.True(Compare("2018.1.9f2", "2018.1.9f1") > 0);
             Assert.Equal(0, Compare("2018.1.9F2", "2018.1.9f2"));
+            Assert.True(Compare("2018.1.9f12", "2018.1.9f3") > 0);
+            Assert.True(Compare("2018.1.9", "2018.1.9f2") < 0);
         }
 
         [Fact]

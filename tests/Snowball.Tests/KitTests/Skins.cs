@@ -87,6 +87,12 @@ namespace Snowball.Tests.KitTests
             EngineHost.SetField(again, "skinGroups", groups);
             again.Init();
             Assert.Same(crown, again.GetSelectedSkin("kitHat"));
+            // A later version without the saved part still starts, with its own defaults.
+            var boot = Skin("kitBoot");
+            var renamed = SettingsObject<SkinSettings>.Load();
+            EngineHost.SetField(renamed, "skinGroups", new List<SkinGroup> { new SkinGroup { Part = "kitShoes", Skins = { boot } } });
+            renamed.Init();
+            Assert.Same(boot, renamed.GetSelectedSkin("kitShoes"));
 
             EngineHost.SetField(manager, "skinSelectorPrefab", SelectorPrefab());
             manager.ShowSelector();

@@ -1,5 +1,6 @@
 // K1, K2: KeyValueStore and AutoOverwriteValueStore, and the defaults and refusals they rest on.
 using System;
+using System.Globalization;
 using HyperCasual.Storages;
 using Xunit;
 
@@ -9,6 +10,21 @@ namespace Snowball.Tests.KitTests
     {
         /// <summary>The store as a new start of the game would load it from its file.</summary>
         static KeyValueStore Reloaded(string name) => new KeyValueStoreRepository(ObjectStorage.Default).Get(name);
+
+        [Fact]
+        public void Numbers_ReadBackAfterTheDeviceRegionChanges()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                KeyValueStore.Get("kit.region").Set("rate", 1.5f);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var back = Reloaded("kit.region");
+                Assert.Equal((1.5f, 1.5f), (back.GetFloat("rate"), back.Get<float>("rate")));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
+        }
 
         [Fact]
         public void K1_KeyValueStore_PersistsTypedValues_SavesAScopeOnce_Removes()

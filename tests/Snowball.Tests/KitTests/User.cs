@@ -2,6 +2,7 @@
 #pragma warning disable CS0618 // RegisterParameter is the kit's way to keep extension values
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using HyperCasual;
 using HyperCasual.Storages;
 using HyperCasual.User;
@@ -17,13 +18,13 @@ namespace Snowball.Tests.KitTests
         class SavedLogin
         {
             public int TotalLoginDays = 5, ContinuousLoginDays = 3;
-            public string firstLongDateString = DateTime.Now.AddDays(-10).ToString(), lastLongDateString;
+            public string firstLongDateString = DateTime.Now.AddDays(-10).ToString(CultureInfo.InvariantCulture), lastLongDateString;
         }
 
         /// <summary>A new start whose saved data says the last login was that many days ago.</summary>
         static UserDataManager LastLogin(int daysAgo)
         {
-            IOUtility.PlayerPrefs.SaveEncryptedObject("UserData", new SavedLogin { lastLongDateString = DateTime.Now.AddDays(-daysAgo).ToString() });
+            IOUtility.PlayerPrefs.SaveEncryptedObject("UserData", new SavedLogin { lastLongDateString = DateTime.Now.AddDays(-daysAgo).ToString(CultureInfo.InvariantCulture) });
             return Kit.Fresh<UserDataManager>();
         }
 
@@ -64,6 +65,19 @@ namespace Snowball.Tests.KitTests
             user = LastLogin(0);
             Assert.False(user.Login());
             Assert.Equal((5, 3), (user.GetTotalLoginDays(), user.GetContinuousLoginDays()));
+
+            // The device's region changes between two starts on the same day.
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                LastLogin(1).Login();
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                user = Kit.Fresh<UserDataManager>();
+                Assert.False(user.Login());
+                Assert.Equal((6, 4), (user.GetTotalLoginDays(), user.GetContinuousLoginDays()));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]

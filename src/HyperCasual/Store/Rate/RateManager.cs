@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace HyperCasual.Store.Rate
@@ -50,16 +51,16 @@ namespace HyperCasual.Store.Rate
             public int CountToShow = 0;
 
             [SerializeField]
-            private string changedStateDateTime = DateTime.MinValue.ToString();
+            private string changedStateDateTime = DateTime.MinValue.ToString(CultureInfo.InvariantCulture);
             public DateTime ChangedStateDateTime
             {
                 get
                 {
-                    return DateTime.Parse(this.changedStateDateTime);
+                    return DateTime.Parse(this.changedStateDateTime, CultureInfo.InvariantCulture);
                 }
                 set
                 {
-                    this.changedStateDateTime = value.ToString();
+                    this.changedStateDateTime = value.ToString(CultureInfo.InvariantCulture);
                 }
             }
 
@@ -125,13 +126,15 @@ namespace HyperCasual.Store.Rate
 
         public void OpenReviewPage()
         {
-            var url = string.Format("market://details?id={0}", Application.identifier);
+            var url = Application.platform == RuntimePlatform.IPhonePlayer
+                ? string.Format("itms-apps://itunes.apple.com/app/id{0}?action=write-review", this.appStoreId)
+                : string.Format("market://details?id={0}", Application.identifier);
             Application.OpenURL(url);
         }
 
         public void OpenMailer(string subject, string body)
         {
-            var url = string.Format("mailto:{0}?subject={1}&body={2}", emailAdress, subject, body);
+            var url = string.Format("mailto:{0}?subject={1}&body={2}", emailAdress, Uri.EscapeDataString(subject), Uri.EscapeDataString(body));
             Application.OpenURL(url);
         }
 

@@ -170,7 +170,7 @@ namespace HyperCasual.User.UI
                 }
                 else
                 {
-                    pos = new Vector2(0f, -ratio);
+                    pos = new Vector2(0f, 1f - ratio);
                 }
                 scroll.normalizedPosition = pos; 
             }
