@@ -1,4 +1,5 @@
-// Game jobs G1 to G10 played through the example, then the refused state transitions.
+// The title, name, settings, skins, matching, countdown and match played through the example,
+// then the refused state transitions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -51,7 +52,7 @@ namespace Snowball.Tests.GameTests
         static readonly string[] GaugeNames = { "RankIcon", "NowExp", "RequireExp" };
 
         [Fact]
-        public void G1_TitleTwoFramesAfterLoad_ShowsSavedNameRankAndExperience()
+        public void TitleTwoFramesAfterLoad_ShowsSavedNameRankAndExperience()
         {
             var data = Game.NewData();
             var first = Blocks(Game.Play("wait 0.034; show; wait 0.017; show; type NameField Ann; " + ToGame + "; " + RunOff + "; show", data));
@@ -64,7 +65,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G2_TypedName_IsSavedUsedInMatchAndShownOnNextStart()
+        public void TypedName_IsSavedUsedInMatchAndShownOnNextStart()
         {
             var data = Game.NewData();
             var match = Blocks(Game.Play("wait 0.1; type NameField Tester; " + ToGame + "; show", data))[0];
@@ -75,7 +76,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G3_Settings_ToggleVibrationAndQuality_BackToTitle_KeptOnRestart()
+        public void Settings_ToggleVibrationAndQuality_BackToTitle_KeptOnRestart()
         {
             var data = Game.NewData();
             var output = Game.Play("wait 0.1; click SettingButton; wait 0.1; show; click VibrationButton; click QualityHigh; wait 0.1; show; click SettingBackButton; wait 0.1; show", data);
@@ -92,7 +93,7 @@ namespace Snowball.Tests.GameTests
         static string Skin(string[] block, string who) => block.First(l => l.StartsWith(who == "title preview" ? who : $"player {who}: ")).Split(" skin ")[1];
 
         [Fact]
-        public void G4_Skins_LockedPageShowsItsAchievement_SelectAppliesAndSavesSkinAndColour_CancelChangesNothing()
+        public void Skins_LockedPageShowsItsAchievement_SelectAppliesAndSavesSkinAndColour_CancelChangesNothing()
         {
             // A saved ball 2.5 times the player's size unlocks x2Snowball (page 5) at the start.
             var data = Game.NewData();
@@ -111,7 +112,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G5_StartMatch_MatchingJoinsEnemies_CountDownPlacesPlayers_GameTwoSecondsLater()
+        public void StartMatch_MatchingJoinsEnemies_CountDownPlacesPlayers_GameTwoSecondsLater()
         {
             var b = Blocks(Game.Play(Timeline("wait 0.1; seed 29; click StartButton", 60)));
             var matching = b.Where(x => State(x) == "Matching").ToList();
@@ -137,7 +138,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G6_Drag_SteersAndGrowsTheBall_ReleaseThrowsItFrom06_NewOneAfter()
+        public void Drag_SteersAndGrowsTheBall_ReleaseThrowsItFrom06_NewOneAfter()
         {
             // No size is shown, but a held ball of size s gives each step 0.2 / (0.2 + s) + 1 times the input and no
             // ball 2, so the pace tells the ball. Runs where an enemy came near or hit the player are played again (with 9 enemies most are),
@@ -168,7 +169,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G7_G8_IdlePlayer_IsKnockedOffByAThrow_KillerCreditedAndGrows_PlayersKillsCountedAndPopped()
+        public void IdlePlayer_IsKnockedOffByAThrow_KillerCreditedAndGrows_PlayersKillsCountedAndPopped()
         {
             // Only a snowball lifts a player; a bump only pushes it aside and credits no one. The credit shows only
             // while the killer lives. Runs that end otherwise are played again.
@@ -214,7 +215,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G8_FallWithALife_CarriedBackAboveTheCentre_ThenDiesWithout()
+        public void FallWithALife_CarriedBackAboveTheCentre_ThenDiesWithout()
         {
             var b = Blocks(Game.Play(Timeline("wait 0.1; click LifeRewardButton; wait 0.1; show; " + ToGame + "; drag 0 300 0.5; drag 0 0 3; release", 120, 0.25f) + "; drag 0 300 3; release; wait 8; show"));
             Assert.Equal(1, Player(b[0], "").lives);
@@ -231,7 +232,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G9_FieldShrinks_NoPlayerStandsBeyondItsEdge()
+        public void FieldShrinks_NoPlayerStandsBeyondItsEdge()
         {
             // The first field is 30 wide; its scale falls by 1/60 a second of play, down to 0.25.
             var blocks = Blocks(Game.Play(Timeline(ToGame, 100, 0.5f)));
@@ -342,7 +343,7 @@ namespace Snowball.Tests.GameTests
         }
 
         [Fact]
-        public void G10_Win_SuccessThenResultThreeSecondsLaterAsFirst()
+        public void Win_SuccessThenResultThreeSecondsLaterAsFirst()
         {
             // The bot wins about a third of its matches on the first field and fewer on the second, which every other match
             // uses: 8 sessions of up to 6 matches all lose less often than 1 in 100000.

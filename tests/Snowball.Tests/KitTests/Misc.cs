@@ -1,4 +1,4 @@
-// K5: HyperCasualVersion.CompareUnityVersions; K15: SettingsObject and ScriptableObjectCreator.
+// HyperCasualVersion.CompareUnityVersions; SettingsObject and ScriptableObjectCreator.
 using HyperCasual;
 using UnityEngine;
 using Xunit;
@@ -24,7 +24,7 @@ namespace Snowball.Tests.KitTests
         static int Compare(string larger, string smaller) => HyperCasualVersion.CompareUnityVersions(larger, smaller);
 
         [Fact]
-        public void K5_CompareUnityVersions_TellsTheSupportedRange()
+        public void CompareUnityVersions_TellsTheSupportedRange()
         {
             bool Supported(string unity) => Compare(unity, HyperCasualVersion.MinUnityVersion) >= 0
                 && Compare(HyperCasualVersion.MaxUnityVersion, unity) >= 0;
@@ -45,7 +45,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K15_Settings_LoadFromResourcesOrAreCreated_InitialisedOnce()
+        public void Settings_LoadFromResourcesOrAreCreated_InitialisedOnce()
         {
             Assert.False(SettingsObject<KitFoundSettings>.Exists());
             var asset = ScriptableObject.CreateInstance<KitFoundSettings>();

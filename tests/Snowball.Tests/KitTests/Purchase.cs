@@ -1,4 +1,4 @@
-// K10: PurchaseManager, PurchaseButton and RestoreButton over the store stand-in, which answers
+// PurchaseManager, PurchaseButton and RestoreButton over the store stand-in, which answers
 // unpaid; a paid answer only through a store controller written here.
 using System.Collections.Generic;
 using HyperCasual;
@@ -39,7 +39,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K10_ProductsLoad_PurchaseAnswersUnpaid_ButtonFollows_RestoreUnsupported()
+        public void ProductsLoad_PurchaseAnswersUnpaid_ButtonFollows_RestoreUnsupported()
         {
             var manager = Manager();
             var button = Button("kit.gems");

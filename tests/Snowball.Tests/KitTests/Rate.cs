@@ -1,4 +1,4 @@
-// K11: RateManager and RateDialog; the due dates of the dialog.
+// RateManager and RateDialog; the due dates of the dialog.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +50,7 @@ namespace Snowball.Tests.KitTests
         static bool[] Lit(RateDialog dialog) => dialog.GetComponentsInChildren<Image>().Select(i => i.color.Equals(Color.white)).ToArray();
 
         [Fact]
-        public void K11_DialogShowsWhenDue_StarsFollowThePointer_RatingOpensReview_PostponeHides()
+        public void DialogShowsWhenDue_StarsFollowThePointer_RatingOpensReview_PostponeHides()
         {
             var manager = WithDialog(SettingsObject<RateManager>.Instance);
             manager.ResetData();

@@ -1,4 +1,4 @@
-// K9: SkinManager (settings) and its selector UI.
+// SkinManager (settings) and its selector UI.
 using System.Collections.Generic;
 using HyperCasual;
 using HyperCasual.UI;
@@ -66,7 +66,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K9_GroupsAndSelectionSaved_SelectorListsSelectsAndOpensTheDialogForLockedSkins()
+        public void GroupsAndSelectionSaved_SelectorListsSelectsAndOpensTheDialogForLockedSkins()
         {
             Kit.Engine();
             Skin cap = Skin("kitCap"), crown = Skin("kitCrown", true), helm = Skin("kitHelm", false);

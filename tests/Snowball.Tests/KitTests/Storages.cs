@@ -1,4 +1,4 @@
-// K1, K2: KeyValueStore and AutoOverwriteValueStore, and the defaults and refusals they rest on.
+// KeyValueStore and AutoOverwriteValueStore, and the defaults and refusals they rest on.
 using System;
 using System.Globalization;
 using HyperCasual.Storages;
@@ -27,7 +27,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K1_KeyValueStore_PersistsTypedValues_SavesAScopeOnce_Removes()
+        public void KeyValueStore_PersistsTypedValues_SavesAScopeOnce_Removes()
         {
             var kvs = KeyValueStore.Get("kit.k1");
             kvs.Set("level", 3);
@@ -78,7 +78,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K2_AutoOverwrite_WritesNewKeysAndApprovedValues_KeyCheckerWins()
+        public void AutoOverwrite_WritesNewKeysAndApprovedValues_KeyCheckerWins()
         {
             var store = new AutoOverwriteValueStore(KeyValueStore.Get("kit.k2"));
             Assert.True(store.Set("best", 10));

@@ -1,4 +1,4 @@
-// K13: MainThreadActionContainer; K14: Gauge, LongPressButton, ResizedGridLayoutGroup, SafeAreaBounds.
+// MainThreadActionContainer; Gauge, LongPressButton, ResizedGridLayoutGroup, SafeAreaBounds.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +25,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K13_ActionsQueuedFromAnyThread_RunOnTheMainThreadInTheNextFrame()
+        public void ActionsQueuedFromAnyThread_RunOnTheMainThreadInTheNextFrame()
         {
             Kit.Engine();
             var container = MainThreadActionContainer.Instance;
@@ -54,7 +54,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K14_GaugeGridAndSafeArea_SizeAndPlaceTheirRects()
+        public void GaugeGridAndSafeArea_SizeAndPlaceTheirRects()
         {
             Kit.Engine();
             var gaugeObject = new GameObject("kitGauge");
@@ -113,7 +113,7 @@ namespace Snowball.Tests.KitTests
         }
 
         [Fact]
-        public void K14_LongPressButton_FiresOnceAfterAOneSecondHold()
+        public void LongPressButton_FiresOnceAfterAOneSecondHold()
         {
             Kit.Engine();
             var buttonObject = new GameObject("kitPress");

@@ -1,4 +1,4 @@
-// K12: VibrationManager.
+// VibrationManager.
 using HyperCasual;
 using HyperCasual.Vibration;
 using UnityEngine;
@@ -10,7 +10,7 @@ namespace Snowball.Tests.KitTests
     public class VibrationTests
     {
         [Fact]
-        public void K12_EnableFlagSaved_VibratesOnlyWhenEnabledAndTheTypeIsOn()
+        public void EnableFlagSaved_VibratesOnlyWhenEnabledAndTheTypeIsOn()
         {
             var manager = SettingsObject<VibrationManager>.Instance;
             manager.SetEnable(false);

@@ -1,4 +1,4 @@
-// K16: the water's Displace and MeshContainer.
+// The water's Displace and MeshContainer.
 using UnityEngine;
 using UnityStandardAssets.Water;
 using Xunit;
@@ -8,7 +8,7 @@ namespace Snowball.Tests.KitTests
     public class WaterTests
     {
         [Fact]
-        public void K16_DisplaceSwitchesItsKeyword_MeshContainerWritesBack()
+        public void DisplaceSwitchesItsKeyword_MeshContainerWritesBack()
         {
             Kit.Engine();
             const string on = "WATER_VERTEX_DISPLACEMENT_ON", off = "WATER_VERTEX_DISPLACEMENT_OFF";
