@@ -34,9 +34,7 @@ public class NameAnchor : MonoBehaviour
                 return;
             }
 
-            Vector3 pos = transform.position;
-
-            pos = RectTransformUtility.WorldToScreenPoint(Camera, Target.position);
+            Vector3 pos = RectTransformUtility.WorldToScreenPoint(Camera, Target.position);
             // Places the tag 140 pixels above the projected point.
             pos.y += 140;
 

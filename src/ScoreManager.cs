@@ -327,7 +327,6 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 	[ContextMenu("DeleteData")]
 	public void DeleteData()
 	{
-		KeyValueStore kVS = KeyValueStore.Get("DefaultKVS");
-		kVS.RemoveAll();
+		KeyValueStore.Get("DefaultKVS").RemoveAll();
 	}
 }

@@ -64,8 +64,7 @@ public class SettingManager : SingletonMonoBehaviour<SettingManager>
     [ContextMenu("DeleteSettingData")]
     public void DeleteSetting()
     {
-        var store = KeyValueStore.Get("SnowballSetting");
-        store.RemoveAll();
+        KeyValueStore.Get("SnowballSetting").RemoveAll();
     }
 
 

@@ -98,7 +98,7 @@ public class SkinUI : HyperCasual.SingletonMonoBehaviour<SkinUI>
 
             skinDataList.Add(
                 new SkinUIData(){
-                    achievement = ((AchievementWrapper)skin.Achievement) ? ((AchievementWrapper)skin.Achievement).NewAchievement : null,
+                    achievement = skin.Achievement ? ((AchievementWrapper)skin.Achievement).NewAchievement : null,
                     skinUiInstance = instance,
                     skin = skin,
                     skinData = (SkinData)skin.Obj,

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HyperCasual;
+using UniRx;
 
 public class SnowBall : MonoBehaviour
 {
@@ -31,7 +32,7 @@ public class SnowBall : MonoBehaviour
         {
             isInited = true;
 
-            UniRx.ObservableExtensions.Subscribe<UniRx.Unit>(StateManager.Title.OnStart, _ =>
+            StateManager.Title.OnStart.Subscribe(_ =>
             {
                 if (gameObject.activeSelf)
                 {

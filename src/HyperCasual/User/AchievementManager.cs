@@ -140,7 +140,7 @@ namespace HyperCasual.User
             foreach (var achievement in completed)
             {
                 achievement.Unlock();
-                var key = achievement.GetKey(true);
+                achievement.GetKey(true);
             }
 
             if (OnAchievementUnlocked != null)

@@ -26,9 +26,7 @@ namespace HyperCasual.User
 
         public static string GetPart(string name)
         {
-            var keys = name.Split('/');
-            var part = keys[0];
-            return part;
+            return name.Split('/')[0];
         }
 
         public string GetAchievementText()

@@ -149,12 +149,9 @@ namespace HyperCasual.User
 
         public IEnumerable<Skin> GetSkinsWithAchievement(AchievementBase achievement)
         {
-            var skins =
-            from skin in skinGroups.SelectMany(@group => @group.Skins)
-            where (skin.Achievement == achievement)
-            select skin;
-
-            return skins;
+            return from skin in skinGroups.SelectMany(@group => @group.Skins)
+                   where (skin.Achievement == achievement)
+                   select skin;
         }
 
         public void TryConnectAchievementAndSkin(Skin skin, AchievementSystem.Achievement achievement)

@@ -162,7 +162,7 @@ namespace HyperCasual.User.UI
                 var index = group.Skins.IndexOf(selectedSkin);
                 // For 5 skins with the selected one at index 2, ratio is 2/4 = 0.5, so a
                 // horizontal scroll goes to (0.5, 0).
-                var ratio = (float)index / (float)(group.Skins.Count - 1);
+                var ratio = (float)index / (group.Skins.Count - 1);
                 Vector2 pos;
                 if (scroll.horizontal)
                 {
