@@ -84,19 +84,19 @@ public class RouletteUI : MonoBehaviour
 
 	private void Start()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 		StateManager.RouletteUI.OnStart.Subscribe(delegate
 		{
-			base.gameObject.SetActive(value: true);
-			EndButton.gameObject.SetActive(value: false);
-			ReSpinButton.gameObject.SetActive(value: false);
-			StartSpinButton.gameObject.SetActive(value: false);
-			RewardViewBase.gameObject.SetActive(value: false);
+			gameObject.SetActive(true);
+			EndButton.gameObject.SetActive(false);
+			ReSpinButton.gameObject.SetActive(false);
+			StartSpinButton.gameObject.SetActive(false);
+			RewardViewBase.gameObject.SetActive(false);
 			StartCoroutine(ShowStartButtonAnimation());
 		});
 		StateManager.RouletteUI.OnEnd.Subscribe(delegate
 		{
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		});
 		StateManager.RouletteUI.OnFixedUpdate.Subscribe(delegate
 		{
@@ -131,17 +131,17 @@ public class RouletteUI : MonoBehaviour
 		}
 		foreach (RewardData rewardData in rewards)
 		{
-			RoulettePart roulettePart = UnityEngine.Object.Instantiate(rewardData.PartBasePrefab, rouletteRotaterBase);
-			roulettePart.gameObject.SetActive(value: true);
+			RoulettePart roulettePart = Instantiate(rewardData.PartBasePrefab, rouletteRotaterBase);
+			roulettePart.gameObject.SetActive(true);
 			roulettePart.Set(rewardData);
 		}
 		foreach (RewardData rewardData in rewards)
 		{
-			Image image = UnityEngine.Object.Instantiate(roulettePartitionPrefab, rouletteRotaterBase);
-			image.gameObject.SetActive(value: true);
+			Image image = Instantiate(roulettePartitionPrefab, rouletteRotaterBase);
+			image.gameObject.SetActive(true);
 			// Dividers sit at each sector's start as a negative z rotation; a start of 0.5 gives
 			// -180 degrees.
-			image.transform.localRotation = Quaternion.Euler(0f, 0f, 0f - rewardData.accumulationProb * 360f);
+			image.transform.localRotation = Quaternion.Euler(0f, 0f, -rewardData.accumulationProb * 360f);
 		}
 	}
 
@@ -153,10 +153,10 @@ public class RouletteUI : MonoBehaviour
 		{
 			StopCoroutine(buttonAnimationCoroutine);
 		}
-		ReSpinButton.gameObject.SetActive(value: false);
-		EndButton.gameObject.SetActive(value: false);
-		RewardViewBase.gameObject.SetActive(value: false);
-		StartSpinButton.gameObject.SetActive(value: false);
+		ReSpinButton.gameObject.SetActive(false);
+		EndButton.gameObject.SetActive(false);
+		RewardViewBase.gameObject.SetActive(false);
+		StartSpinButton.gameObject.SetActive(false);
 		SpinRoulette();
 	}
 
@@ -197,7 +197,7 @@ public class RouletteUI : MonoBehaviour
 	private IEnumerator ShowStartButtonAnimation()
 	{
 		yield return new WaitForSeconds(0.4f);
-		StartSpinButton.gameObject.SetActive(value: true);
+		StartSpinButton.gameObject.SetActive(true);
 		// Drops the button 80 units, then tweens it back up by the same relative amount, so it
 		// returns to its layout position with an overshoot.
 		StartSpinButton.transform.localPosition -= Vector3.up * 80f;
@@ -207,24 +207,24 @@ public class RouletteUI : MonoBehaviour
 	private IEnumerator ShowButtonAnimation(RewardData reward)
 	{
 		RewardViewIcon.sprite = reward.icon;
-		RewardViewIcon.gameObject.SetActive(value: false);
+		RewardViewIcon.gameObject.SetActive(false);
 		// Adds the space only when subText is set, so an empty subText shows the text alone.
 		RewardViewName.text = reward.subText + ((!string.IsNullOrEmpty(reward.subText)) ? " " : string.Empty) + reward.text;
-		RewardViewBase.gameObject.SetActive(value: true);
+		RewardViewBase.gameObject.SetActive(true);
 		RewardViewBase.localScale = Vector3.zero;
 		RewardViewBase.DOScale(1f, 0.7f).SetEase(Ease.OutBack);
-		RewardViewIcon.gameObject.SetActive(value: true);
+		RewardViewIcon.gameObject.SetActive(true);
 		RewardViewIcon.transform.DOScale(1f, 0.7f).SetEase(Ease.OutBack).SetDelay(0.45f);
 		// The re-spin button appears 2.2 seconds after the panel, and the exit button one second
 		// later.
 		yield return new WaitForSeconds(2.2f);
 		ReSpinButton.transform.localScale = Vector3.zero;
 		ReSpinButton.transform.DOScale(Vector3.one, 0.4f);
-		ReSpinButton.gameObject.SetActive(value: true);
+		ReSpinButton.gameObject.SetActive(true);
 		yield return new WaitForSeconds(1f);
 		EndButton.transform.localScale = Vector3.zero;
 		EndButton.transform.DOScale(Vector3.one, 0.4f);
-		EndButton.gameObject.SetActive(value: true);
+		EndButton.gameObject.SetActive(true);
 		buttonAnimationCoroutine = null;
 	}
 

@@ -14,12 +14,12 @@ namespace HyperCasual.Store.Rate
 
         [Header("iOS")]
         [SerializeField]
-        private int appStoreId = 0;
+        private int appStoreId = DefaultAppStoreId;
         private const int DefaultAppStoreId = 0;
 
         [Header("Android")]
         [SerializeField]
-        private string emailAdress = "hc+demo@studio.example";
+        private string emailAdress = DefaultEmailAdress;
         private const string DefaultEmailAdress = "hc+demo@studio.example";
 
         [Space]

@@ -5,7 +5,7 @@ SetSprite(sprite,color);//If the star is already activated or if animate is disa
 if((isActive==true)||(animate==false)){isActive=true;return;}//Start the animation
 this.DoOnEveryUpdate(0.5f,delegate(float t){//Get the progress of the animation
 float progress=t/0.5f;//Scale the object
-transform.localScale=Vector3.one*(1f+0.100000024f*(1f-progress)*(1f-progress));},delegate{//Ensure the star scale
+transform.localScale=Vector3.one*(1f+(1.1f-1f)*(1f-progress)*(1f-progress));},delegate{//Ensure the star scale
 transform.localScale=Vector3.one;});//Set the active state
 isActive=true;}public void Deactivate(Sprite sprite,Color color){//Change the sprite
 SetSprite(sprite,color);//Set the active state
