@@ -19,7 +19,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 {
 	[SerializeField] private BallHolderController player;
 
-	public static readonly int[] requireExp = new int[22]
+	public static readonly int[] requireExp = new int[]
 	{
 		10, 50, 80, 120, 170, 250, 300, 500, 600, 500,
 		600, 800, 1000, 1200, 1400, 1500, 1600, 1700, 3000, 4000,
@@ -36,7 +36,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 	/// Bonus experience by placing, indexed by order: places 0 and 1 both give 100, and places of 9
 	/// or more get 1 through ExpByOrder.
 	/// </summary>
-	private static readonly int[] expByOrder = new int[9]
+	private static readonly int[] expByOrder = new int[]
 	{
 		100, 100, 50, 30, 20, 15, 10, 5, 3
 	};
@@ -63,7 +63,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 	/// </summary>
 	private List<BallHolderController> ranking = new List<BallHolderController>();
 
-	public static readonly string[] RankNames = new string[7]
+	public static readonly string[] RankNames = new string[]
 	{
 		"Bronze",
 		"Silver",
@@ -196,7 +196,7 @@ public class ScoreManager : SingletonMonoBehaviour<ScoreManager>
 			// Keeps the rank from before this match's experience is added.
 			prevRank = Rank;
 			currentExp = CalcExp(KillPerOneGame, playerOrder);
-            AddExp(currentExp);
+			AddExp(currentExp);
 			// Counted once a match, not again for the extra experience of an ad or the roulette.
 			if (playerOrder == 1)
 			{
