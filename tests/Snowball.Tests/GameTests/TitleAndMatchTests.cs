@@ -192,24 +192,28 @@ namespace Snowball.Tests.GameTests
             // The player's kills: each raises "Kill:N" by one and pops up "+K" (the victim's kills + 1), and the player grows by K × 0.5.
             // With 99 kills saved, the first one is the 100th and pops KillTotal100 up at once (the ball achievements, which
             // could pop up first, are unlocked at the start by the saved ball size).
-            var data = Game.NewData();
-            Game.Store(data, "DefaultKVS").Set("totalKillCount", 99);
-            Game.Store(data, "DefaultKVS").Set("ballSizeRate", 4f);
-            var o = "";
-            for (int i = 0; i < 8 && !o.Contains("KillCounter: Kill:1"); i++) o = PlayToWin(i, data);
-            var g = Blocks(o).Where(x => x.Any(l => l.StartsWith("player Bot: "))).ToList();
-            Assert.Contains("AchievedText: NEW SKIN!", g.First(x => Value(x, "KillCounter") == "Kill:1"));
-            int Kills(int i) => int.Parse(Value(g[i], "KillCounter")?.Substring(5) ?? "-1");
+            // Each try starts from that save: a kill that no show caught (one that ends the match) would otherwise have
+            // unlocked KillTotal100 already. The growth is checked while the counter shows that no other kill came.
             int checkedKills = 0;
-            for (int i = 1; i < g.Count; i++)
+            for (int run = 0; run < 12 && checkedKills == 0; run++)
             {
-                bool shown = Value(g[i], "ScaleUpText") != null;
-                if (Kills(i) < 0 || Kills(i - 1) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
-                Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
-                int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
-                if (i < 2 || i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) > Kills(i)) || Player(g[i - 2], "Bot").scale != Player(g[i - 1], "Bot").scale) continue;
-                Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 2);
-                checkedKills++;
+                var data = Game.NewData();
+                Game.Store(data, "DefaultKVS").Set("totalKillCount", 99);
+                Game.Store(data, "DefaultKVS").Set("ballSizeRate", 4f);
+                var g = Blocks(PlayToWin(run, data)).Where(x => x.Any(l => l.StartsWith("player Bot: "))).ToList();
+                if (!g.Any(x => Value(x, "KillCounter") == "Kill:1")) continue;
+                Assert.Contains("AchievedText: NEW SKIN!", g.First(x => Value(x, "KillCounter") == "Kill:1"));
+                int Kills(int i) => int.Parse(Value(g[i], "KillCounter")?.Substring(5) ?? "-1");
+                for (int i = 1; i < g.Count; i++)
+                {
+                    bool shown = Value(g[i], "ScaleUpText") != null;
+                    if (Kills(i) < 0 || Kills(i - 1) < 0 || Kills(i) == Kills(i - 1) && !(shown && Value(g[i - 1], "ScaleUpText") == null)) continue;
+                    Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
+                    int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
+                    if (i < 2 || i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) != Kills(i)) || Player(g[i - 2], "Bot").scale != Player(g[i - 1], "Bot").scale) continue;
+                    Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 2);
+                    checkedKills++;
+                }
             }
             Assert.True(checkedKills > 0, "no kill by the player");
         }
