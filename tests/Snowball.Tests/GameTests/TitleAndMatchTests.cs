@@ -185,8 +185,8 @@ namespace Snowball.Tests.GameTests
                 // With no other drop in the meantime, as any kill of its own would grow it too.
                 else if (credited = !string.IsNullOrEmpty(killer) && b[lose - 1].Count(l => l.StartsWith($"player {killer.Substring(10)}: ")) == 1
                     && b.Skip(lose - 1).Take(3).Sum(x => x.Count(l => l == "Dead")) == 1)
-                    // Its killer grows by (the player's kills + 1) × 0.5.
-                    Assert.Equal(Player(b[lose - 1], killer.Substring(10)).scale + 0.5f * int.Parse(Value(b[lose - 1], "KillCounter").Substring(5)) + 0.5f, Player(b[lose + 2], killer.Substring(10)).scale, 2);
+                    // Its killer grows by (the player's kills + 1) × 0.5, within the rounding of the two printed scales.
+                    Assert.Equal(Player(b[lose - 1], killer.Substring(10)).scale + 0.5f * int.Parse(Value(b[lose - 1], "KillCounter").Substring(5)) + 0.5f, Player(b[lose + 2], killer.Substring(10)).scale, 0.011f);
             }
             Assert.True(credited, "no run where a throw knocked the player off and its killer lived");
             // The player's kills: each raises "Kill:N" by one and pops up "+K" (the victim's kills + 1), and the player grows by K × 0.5.
@@ -211,7 +211,7 @@ namespace Snowball.Tests.GameTests
                     Assert.Equal((Kills(i - 1) + 1, true), (Kills(i), shown));
                     int k = int.Parse(Value(g[i], "ScaleUpText").Substring(1));
                     if (i < 2 || i + 5 >= g.Count || Enumerable.Range(i + 1, 5).Any(j => Kills(j) != Kills(i)) || Player(g[i - 2], "Bot").scale != Player(g[i - 1], "Bot").scale) continue;
-                    Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 2);
+                    Assert.Equal(Player(g[i - 1], "Bot").scale + 0.5f * k, Player(g[i + 5], "Bot").scale, 0.011f);
                     checkedKills++;
                 }
             }
