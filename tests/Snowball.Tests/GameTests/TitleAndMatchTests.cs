@@ -201,8 +201,9 @@ namespace Snowball.Tests.GameTests
                 Game.Store(data, "DefaultKVS").Set("totalKillCount", 99);
                 Game.Store(data, "DefaultKVS").Set("ballSizeRate", 4f);
                 var g = Blocks(PlayToWin(run, data)).Where(x => x.Any(l => l.StartsWith("player Bot: "))).ToList();
-                if (!g.Any(x => Value(x, "KillCounter") == "Kill:1")) continue;
-                Assert.Contains("AchievedText: NEW SKIN!", g.First(x => Value(x, "KillCounter") == "Kill:1"));
+                var firstKill = g.FirstOrDefault(x => Value(x, "KillCounter") == "Kill:1");
+                if (firstKill == null) continue;
+                Assert.Contains("AchievedText: NEW SKIN!", firstKill);
                 int Kills(int i) => int.Parse(Value(g[i], "KillCounter")?.Substring(5) ?? "-1");
                 for (int i = 1; i < g.Count; i++)
                 {
